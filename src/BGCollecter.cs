@@ -1,0 +1,91 @@
+using UnityEngine;
+
+public class BGCollecter : MonoBehaviour 
+{
+	public Sprite[] bgs;
+	
+	public SpriteRenderer paper;
+	AudioSource m_target;
+	public Camera ingameCam;
+
+	public UIWidget screenWidget;
+	public float bgscale;
+
+	bool m_beforState = true;
+
+	void Start()
+	{
+		m_target = GetComponent<AudioSource>();
+		if(m_target == null)
+		{
+			enabled = false;
+			return;
+		}
+		if(m_target.enabled) 
+		{
+			m_target.Play ();
+			m_target.loop = true;
+		}
+		
+		Switcher();
+	}
+	
+	void Update()
+	{
+		Switcher();
+		// Applies only to a 720-wide UI. A height above 1280 scales the camera and background by
+		// height/1280. For example, 1440 gives 1.125 and an orthographic size of 5.625.
+		if(screenWidget.width == 720 && bgscale != screenWidget.height / 1280f)
+		{
+			if(screenWidget.width == 720 && screenWidget.height > 1280)
+			{
+				bgscale = screenWidget.height / 1280f;
+			}
+			else
+			{
+				bgscale = 1;
+			}
+			ingameCam.orthographicSize = bgscale * 5;
+			paper.transform.localScale = new Vector3(paper.transform.localScale.x*bgscale, paper.transform.localScale.y*bgscale, 1);
+		}
+		if(bgscale == 0)
+		{
+			bgscale = 1;
+		}
+	}
+
+
+	
+	
+	void Switcher()
+	{
+
+		// Acts only when the BGM option changes. Because the stored state starts true, the first
+		// call with the option on does nothing.
+		if(STD.I.OPTION_BGM == m_beforState)
+			return;
+		m_beforState = STD.I.OPTION_BGM;
+		if(m_target.enabled)
+		{
+			m_target.Play();
+			m_target.loop = true;
+		}
+		else
+		{
+			m_target.Stop();
+		}
+		m_target.enabled = m_beforState;
+
+	}
+
+
+	public void BGLotto()
+	{
+		int a = Singleton<PlayerManager>.Instance.bgKind;
+		
+		// Cycles to the next background, wrapping to 0 after the last one.
+		a = (a + 1) % bgs.Length;
+		paper.sprite = bgs[a];
+		Singleton<PlayerManager>.Instance.bgKind = a;
+	}
+}

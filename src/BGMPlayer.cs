@@ -1,0 +1,33 @@
+using UnityEngine;
+
+public class BGMPlayer : MonoBehaviour 
+{
+    public AudioSource m_target = null;
+    bool m_beforState = true;
+	// Use this for initialization
+	void Start () 
+    {
+	    
+	}
+	
+	// Update is called once per frame
+	void Update () 
+    {
+        // Acts only when OPTION_BGM changes. Play/Stop looks at the enabled state before it is
+        // updated.
+        if (STD.I.OPTION_BGM != m_beforState)
+        {
+            m_beforState = STD.I.OPTION_BGM;
+            if (m_target.enabled)
+            {
+                m_target.Play();
+                m_target.loop = true;
+            }
+            else
+            {
+                m_target.Stop();
+            }
+            m_target.enabled = m_beforState;
+        }
+	}
+}

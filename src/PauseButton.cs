@@ -1,0 +1,81 @@
+using UnityEngine;
+
+public class PauseButton : MonoBehaviour {
+	public GameObject Popup;
+	public PauseUI UImama;
+
+    private bool losing = false;
+    private float losingTimer = 0;
+
+    public void DoYourJob()
+    {
+        // State 4 means a popup is already up, so the state before it is saved only once and is
+        // not overwritten by 4.
+        if (Singleton<BallManager>.Instance.gameState == 4)
+            return;
+
+        Popup.SetActive(true);
+        if (Singleton<BallManager>.Instance.gameState != 4)
+            UImama.saveState = Singleton<BallManager>.Instance.gameState;
+
+        Singleton<BallManager>.Instance.gameState = 4;
+    }
+
+    private void Update()
+    {
+        if (Singleton<BallManager>.Instance.gameState != 4 && (Input.GetKeyUp(KeyCode.Escape)))
+        {
+            Popup.SetActive(true);
+            if (Singleton<BallManager>.Instance.gameState != 4)
+                UImama.saveState = Singleton<BallManager>.Instance.gameState;
+
+            Singleton<BallManager>.Instance.gameState = 4;
+        }
+
+        if(losing)
+        {
+            losingTimer += Time.deltaTime;
+        }
+    }
+
+    private void OnApplicationPause(bool pauseStatus)
+    {
+        // Focus and pause events are skipped in the Windows editor.
+        if (Application.platform == RuntimePlatform.WindowsEditor)
+            return;
+
+        if (Singleton<BallManager>.Instance.gameState == 4)
+            return;
+
+        // Going to the background pauses the game and starts timing, except when an ad caused the
+        // pause.
+        if (pauseStatus && !Singleton<PersonalADManager>.Instance.AdShow)
+        {
+            losing = true;
+            DoYourJob();
+        }
+    }
+
+    private void OnApplicationFocus(bool hasFocus)
+    {
+        if (Application.platform == RuntimePlatform.WindowsEditor)
+            return;
+
+        // Returning after more than 10 seconds away while paused shows an interstitial; if the ad
+        // flag is still set, it is cleared instead and the timer is not reset.
+        if (losingTimer > 10 && Singleton<BallManager>.Instance.gameState == 4 && hasFocus)
+        {
+            if (Singleton<PersonalADManager>.Instance.AdShow)
+            {
+                Singleton<PersonalADManager>.Instance.AdShow = false;
+                return;
+            }
+            else
+                Singleton<PersonalADManager>.Instance.IntersitialAd("백그라운드 복귀");
+
+        }
+        
+        losing = false;
+        losingTimer = 0;
+    }
+}
