@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Timers;
-using UnityEngine.SocialPlatforms;
 
 public class Block : MonoBehaviour
 {

@@ -902,7 +902,7 @@ public class BlockManager : Singleton<BlockManager>
 			}
 		}
 
-		Singleton<QuestManager>.Instance.RenewProgress((int)E_QType.onlyRescue, 1);
+		Singleton<QuestManager>.Instance.RenewProgress((int)GlobalDefines.g_QuestType.SOS, 1);
 		Singleton<DataManager>.Instance.Save_userdata();
 	}
 
@@ -1040,7 +1040,7 @@ public class BlockManager : Singleton<BlockManager>
 			tbl[i].coffee.CollapseSelf();
 
 		// The state is set to nuTurn at once, so input waits during the 1 second respawn below.
-		Singleton<BallManager>.Instance.gameState = (int)E_State.nuTurn;
+		Singleton<BallManager>.Instance.gameState = (int)GlobalDefines.g_GameState.OVER;
 		StartCoroutine(NuSponRoutine());
 	}
 
@@ -1049,9 +1049,9 @@ public class BlockManager : Singleton<BlockManager>
 	{
 		yield return new WaitForSeconds(0.5f);
 		Singleton<BallManager>.Instance.NextTurn();
-		Singleton<BallManager>.Instance.gameState = (int)E_State.nuTurn;
+		Singleton<BallManager>.Instance.gameState = (int)GlobalDefines.g_GameState.OVER;
 		yield return new WaitForSeconds(0.5f);
-		Singleton<BallManager>.Instance.gameState = (int)E_State.none;
+		Singleton<BallManager>.Instance.gameState = (int)GlobalDefines.g_GameState.WAIT;
 	}
 	
 	public void AllClearCheck()
@@ -1078,7 +1078,7 @@ public class BlockManager : Singleton<BlockManager>
 		tEffect.transform.localPosition = new Vector3(0.0f, 0.0f);
 		tEffect.name = "Awesome";
 		tEffect.SetActive(true);
-		Singleton<QuestManager>.Instance.RenewProgress((int)E_QType.allClear, 1);
+		Singleton<QuestManager>.Instance.RenewProgress((int)GlobalDefines.g_QuestType.ALL_CLEAR, 1);
 		// A full clear gives 5 stars and one allClear quest step.
 		Singleton<PlayerManager>.Instance.AddStar(5);
 	}

@@ -219,7 +219,7 @@ public class MetalBlock : BigBlock
             DataManager.Instance.Save_playerData();
         }
 
-        QuestManager.Instance.RenewProgress((int)Quest.TODAYBATTLE.KILL_MONSTER, 1);
+        QuestManager.Instance.RenewProgress((int)GlobalDefines.g_QuestType.FISH, 1);
     }
 
     public override void Init(BlockHolder _holder)

@@ -29,7 +29,7 @@ public class PopupParent : MonoBehaviour, MonoBehaviour_Event {
         else
         {
             GameObject _go = Make_Popup(rankingPop);
-            _go.GetComponent<ScriptPopupMultiRanking>().Init(this.transform, true);
+            _go.GetComponent<ScriptPopupRanking>().Init(this.transform, "랭킹", "score_week");
         }
 
     }
@@ -263,7 +263,7 @@ public class PopupParent : MonoBehaviour, MonoBehaviour_Event {
 
 
         GameObject _go = Make_Popup(rankingPop);
-        _go.GetComponent<ScriptPopupMultiRanking>().Init(this.transform, true);
+        _go.GetComponent<ScriptPopupRanking>().Init(this.transform, "랭킹", "score_week");
     }
 
 

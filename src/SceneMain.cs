@@ -536,7 +536,7 @@ public class SceneMain : MonoBehaviour, MonoBehaviour_Event
         STD.I.m_myNick = _nick;
         Debug.Log("변경한 닉네임 : " + _nick);
         GameObject _go = Make_Popup(m_PopupRanking, true);
-        _go.GetComponent<ScriptPopupMultiRanking>().Init(m_PopupParent.transform, true);
+        _go.GetComponent<ScriptPopupRanking>().Init(m_PopupParent.transform, "랭킹", "score_week");
 
         Dictionary<string, string> _data = new Dictionary<string, string>();
         _data.Add("nick", STD.I.m_myNick);
@@ -862,7 +862,7 @@ public class SceneMain : MonoBehaviour, MonoBehaviour_Event
             CallBack("ok_닉네임변경_입력"); return;
         }
         GameObject _go = Make_Popup(m_PopupRanking);
-        _go.GetComponent<ScriptPopupMultiRanking>().Init(m_PopupParent.transform, true);
+        _go.GetComponent<ScriptPopupRanking>().Init(m_PopupParent.transform, "랭킹", "score_week");
     }
 
     public void Show_LeaveAccount()

@@ -1,12 +1,8 @@
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using Spine.Unity;
-using Anipang;
-using G.Platform;
 
 
 public class ScriptPopupRanking : MonoBehaviour, MonoBehaviour_Event

@@ -1,10 +1,6 @@
 using System;
-using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using Spine.Unity;
-using Anipang;
-using G.Platform;
 
 public class ScriptPopupRanking_Detail : MonoBehaviour
 {

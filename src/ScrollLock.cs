@@ -1,5 +1,4 @@
 using UnityEngine;
-using PRO_extensions;
 
 public class ScrollLock : MonoBehaviour {
 

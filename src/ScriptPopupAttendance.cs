@@ -1,0 +1,12 @@
+using UnityEngine;
+
+/// <summary>
+/// The attendance popup shown once a day at start-up; closing it answers the caller.
+/// </summary>
+public class ScriptPopupAttendance : ScriptPopupOk
+{
+    public void Init_Callback(MonoBehaviour _sender, string _method, string _return)
+    {
+        init_ok(_sender, _method, _return, m_titleLabel.GetComponent<UILabel>().text, m_textLabel.GetComponent<UILabel>().text);
+    }
+}
