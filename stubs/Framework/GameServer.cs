@@ -53,8 +53,7 @@ public class GameServer
         if (data.weekEnd == 0) data.weekEnd = NextWeekEnd(DateTime.UtcNow).Ticks;
         if (data.prices == null)
             data.prices = JsonSerializer.Deserialize<List<Dictionary<string, JsonElement>>>(
-                "[{\"uid\":1001,\"is_buy\":true,\"buy_gem\":30,\"buy_gold\":0,\"buy_heart\":0},{\"uid\":1002,\"is_buy\":true,\"buy_gem\":60,\"buy_gold\":0,\"buy_heart\":0}]");
-        STD.I.m_skeleton_json = JsonSerializer.Serialize(data.skeleton);
+                "[{\"uid\":1,\"is_buy\":true,\"buy_gem\":5,\"buy_gold\":0,\"buy_heart\":0},{\"uid\":3,\"is_buy\":true,\"buy_gem\":10,\"buy_gold\":0,\"buy_heart\":0}]");
     }
 
     void Save()
@@ -69,6 +68,8 @@ public class GameServer
         while (d.DayOfWeek != DayOfWeek.Monday || d <= from) d = d.AddDays(1);
         return d;
     }
+
+    public string SkeletonJson() { return JsonSerializer.Serialize(data.skeleton); }
 
     public Account Find(string uid) { return uid != null && data.accounts.TryGetValue(uid, out var a) ? a : null; }
 

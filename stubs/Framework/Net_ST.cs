@@ -127,6 +127,7 @@ public class Net_ST
     public void Connect(bool _auto, MonoBehaviour_Event _sender)
     {
         m_connected = true;
+        STD.I.m_skeleton_json = Server.SkeletonJson();
         NetPump.Ensure();
     }
     public bool IsConnect() { return m_connected; }

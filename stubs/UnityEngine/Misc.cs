@@ -126,7 +126,7 @@ namespace UnityEngine
     /// <summary>Plays nothing audible; remembers whether it is playing.</summary>
     public class AudioSource : Behaviour
     {
-        public AudioClip clip; public bool loop; public float volume = 1f;
+        public AudioClip clip; public bool loop; public float volume = 1f; public bool playOnAwake = true;
         public bool isPlaying { get; private set; }
         public void Play() { isPlaying = true; }
         public void Stop() { isPlaying = false; }

@@ -40,6 +40,8 @@ namespace UnityEngine
         public static Action<string> LogSink = s => Console.WriteLine(s);
 
         public static string ActiveSceneName { get { return Active.name; } }
+        /// <summary>The objects of the loaded scenes, parents before children.</summary>
+        public static IEnumerable<GameObject> Objects { get { return SceneObjects(); } }
 
         public static void RegisterScene(string name, Action build) { scenes[name] = build; }
         public static void RegisterResource(string path, Object o) { resources[path] = o; }
@@ -110,6 +112,7 @@ namespace UnityEngine
             if (deferring) { if (!pendingEnable.Contains(b)) pendingEnable.Add(b); return; }
             bool now = b.isActiveAndEnabled;
             if (now == was) return;
+            if (b is AudioSource a) { if (now && a.playOnAwake) a.Play(); else if (!now) a.Stop(); }
             var m = b as MonoBehaviour;
             if (m == null) return;
             if (now)
