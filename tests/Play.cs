@@ -1,0 +1,60 @@
+// Drives the host's scenes like a user: a fresh data folder per test, the start-up popups passed.
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public static class Play
+{
+    public static string Dir;
+
+    /// <summary>Starts the program; a fresh data folder unless it is a restart.</summary>
+    public static void Start(bool restart = false)
+    {
+        if (!restart) Dir = Path.Combine(Path.GetTempPath(), "cat-tests", Guid.NewGuid().ToString("N"));
+        Player.LogSink = _ => { };
+        Host.Boot(Dir);
+        Host.Wait(1f);
+    }
+
+    public static void Tap(string path)
+    {
+        Assert.True(Host.Tap(path), "nothing to tap at " + path + "\n" + Host.Screen());
+        Host.Wait(0.5f);
+    }
+
+    /// <summary>Terms (both toggles), notice, other games, attendance: the menu is ready.</summary>
+    public static void ToMenu()
+    {
+        Start();
+        Tap("Toggle_Terms"); Tap("Toggle_Privacy"); Tap("PopupPolicy(Clone)/Btn_Ok");
+        Tap("PopupBigBanner(Clone)/Btn_Ok");
+        Tap("PopupOtherGame/Btn_Ok");
+        Tap("PopupAttendance(Clone)/Btn_Ok");
+        Assert.Equal(SceneMain.UI_STATE.READY_TOUCH, Main.m_UI_SATATE);
+    }
+
+    public static void ToGame()
+    {
+        ToMenu();
+        Tap("Btn_Play");
+        Host.Wait(1.5f);
+        Assert.Equal("GameScene", Player.ActiveSceneName);
+    }
+
+    public static SceneMain Main { get { return UnityEngine.Object.FindObjectOfType<SceneMain>(); } }
+    public static string Screen { get { return Host.Screen(); } }
+    public static GameObject Popup(string name) { return Host.Find("PopupParent/" + name); }
+    public static BallManager Balls { get { return Singleton<BallManager>.Instance; } }
+    public static BlockManager Blocks { get { return Singleton<BlockManager>.Instance; } }
+
+    /// <summary>Shoots up and to the side and waits until the turn is over.</summary>
+    public static void Shoot(float dx = -60, float seconds = 20)
+    {
+        Host.Drag(360, 300, 360 + dx, 700);
+        for (float t = 0; t < seconds && Balls.gameState != 0; t += 0.5f) Host.Wait(0.5f);
+    }
+}
