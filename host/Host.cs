@@ -120,7 +120,8 @@ public static class Host
             foreach (Transform popup in parent.transform)
             {
                 if (!popup.gameObject.activeInHierarchy) continue;
-                var texts = popup.GetComponentsInChildren<UILabel>().Where(l => !string.IsNullOrEmpty(l.text)).Select(l => l.text.Replace("\n", " ").Replace("\r", ""));
+                var texts = popup.GetComponentsInChildren<UILabel>().Where(l => !string.IsNullOrEmpty(l.text)).Select(l => l.text.Replace("\n", " ").Replace("\r", ""))
+                    .Concat(popup.GetComponentsInChildren<UIInput>().Select(i => "input: " + (i.value.Length > 0 ? i.value : "[" + i.defaultText + "]")));
                 var buttons = popup.GetComponentsInChildren<UIButton>().Select(b => b.gameObject.name);
                 sb.AppendLine("[" + popup.name + "] " + string.Join(" | ", texts) + "  (" + string.Join(", ", buttons) + ")");
             }
