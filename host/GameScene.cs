@@ -137,12 +137,12 @@ public static class GameScene
         Kit.Fill(skills);
         var close = Kit.Node("Btn_Close", skills.gameObject).AddComponent<PopupClose>();
         close.target = skills.gameObject;
-        Kit.Button(close.gameObject, "Btn_Close", close, "DoYourJob");
+        Kit.Button(skills.gameObject, "Btn_Close", close, "DoYourJob");
         for (int k = 1; k <= 4; k++)
         {
             var slot = Kit.Node("Slot_" + k, skills.gameObject).AddComponent<ItemSlot>();
             slot.kind = k; slot.close = close; slot.UImama = skills;
-            Kit.Button(slot.gameObject, slot.name, slot, "DoYourJob");
+            Kit.Button(skills.gameObject, slot.name, slot, "DoYourJob");
         }
         skills.gameObject.SetActive(false);
 
@@ -215,21 +215,20 @@ public static class GameScene
         return go;
     }
 
-    /// <summary>The rainbow chain: two linked holders shown one after the other over the block.</summary>
+    /// <summary>The rainbow chain: a linked holder over the block, which shows once the link is broken.</summary>
     static GameObject Domino()
     {
         var go = BlockPrefab<DominoBlock>("DominoBlock");
         var domino = go.GetComponent<DominoBlock>();
         Player.Prefab(() =>
         {
-            for (int i = 0; i < 2; i++)
+            for (int i = 0; i < 1; i++)
             {
                 var h = Kit.Node("Link_" + i, go).AddComponent<BlockHolder>();
                 h.gloodLabel = Kit.Fill(Kit.Node("Glood", h.gameObject).AddComponent<ImageNumber>());
                 var link = Kit.Node("Block", h.gameObject);
                 Box(link, 0.98f, 0.98f);
                 Kit.Fill(link.AddComponent<Block>());
-                h.gameObject.SetActive(i == 0);
                 domino.blockCont.Add(h);
             }
             return go;

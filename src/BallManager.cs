@@ -160,7 +160,7 @@ public class BallManager : Singleton<BallManager>
 		Vector2 d = Catapult ? mouseStart - mouseEnd : mouseEnd - mouseStart;
 		if (d.magnitude < GlobalDefines.g_AnchorFinger || d.y <= 0)
 			return Vector2.zero;
-		float angle = Vector3.Angle(new Vector3(d.x, 0), d);
+		float angle = Vector3.Angle(new Vector3(d.x < 0 ? -1 : 1, 0), d);
 		if (angle < GlobalDefines.g_AngleLimit)
 		{
 			Vector3 flat = new Vector3(d.x < 0 ? -1 : 1, 0);

@@ -1,0 +1,205 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class GameSceneTests
+{
+    /// <summary>An empty board at the given stage, through the game's own GameOver of the pools.</summary>
+    static void EmptyBoard(int stage)
+    {
+        Play.Blocks.GameOver();
+        Singleton<FieldItemManager>.Instance.GameOver();
+        Play.Blocks.stage = stage;
+        Host.Wait(0.1f);
+    }
+
+    static BlockHolder At(int x, int y) { return Play.Blocks.blockMap[x, y] as BlockHolder; }
+
+    [Fact]
+    public void G1_NewGameThenTheSavedBoardIsRestored()
+    {
+        Play.ToGame();
+        Assert.Equal(1, (int)Play.Blocks.stage);
+        Assert.Equal(1, Play.Blocks.GetAdderCount());
+        Assert.Equal(0, Play.Balls.gameState);
+        Play.Shoot();
+        Assert.Equal(2, (int)Play.Blocks.stage);
+        string board = Play.Screen.Split('\n').Skip(2).Take(9).Aggregate((a, b) => a + b);
+
+        Play.Start(restart: true);
+        Play.Tap("PopupBigBanner(Clone)/Btn_Ok");
+        Play.Tap("PopupOtherGame/Btn_Ok");
+        Play.Tap("Btn_Play");
+        Host.Wait(1.5f);
+        Assert.Equal(2, (int)Play.Blocks.stage);
+        Assert.Equal(board, Play.Screen.Split('\n').Skip(2).Take(9).Aggregate((a, b) => a + b));
+    }
+
+    [Fact]
+    public void G2_DragAimsAndReleaseShootsEveryBallThatComesBackToTheFirstLanding()
+    {
+        Play.ToGame();
+        Play.Balls.BallIngre = 3;
+        Host.Drag(360, 300, 300, 600);
+        Assert.Equal(2, Play.Balls.gameState);
+        Host.Wait(0.5f);
+        Assert.Equal(3, Object.FindObjectsOfType<Broker>().Length);
+        Assert.All(Object.FindObjectsOfType<Broker>(), b => Assert.True(b.ownBody.velocity.y != 0 || b.ownBody.velocity.x != 0));
+        for (int i = 0; i < 40 && Play.Balls.gameState != 0; i++) Host.Wait(0.5f);
+        Assert.Equal(0, Play.Balls.gameState);
+        Assert.Empty(Object.FindObjectsOfType<Broker>());
+        Assert.NotEqual(0f, Play.Balls.Meow.Goal);
+    }
+
+    [Fact]
+    public void G3_HitsCountDownAndClearingTheBoardPaysFiveStarsOnce()
+    {
+        Play.ToGame();
+        EmptyBoard(5);
+        Play.Blocks.CreateNewBlock(0, 3, 5, 3);
+        Play.Shoot(dx: 0);
+        Assert.Equal(2, At(3, 6).Glood);
+
+        EmptyBoard(5);
+        Play.Blocks.CreateNewBlock(0, 3, 5, 1);
+        Play.Shoot(dx: 0);
+        Assert.Equal(5, Net_ST.I.INVEN_GEM);
+        Assert.True(Play.Blocks.bellCont.Count is > 0 and <= 10);
+        Play.Blocks.AllClearCheck();
+        Host.Wait(0.3f);
+        Assert.Equal(5, Net_ST.I.INVEN_GEM);
+    }
+
+    [Fact]
+    public void G4_TurnEndMovesEverythingDownAndSaves()
+    {
+        Play.ToGame();
+        var first = Play.Blocks.blockCont.First(b => b.gameObject.activeSelf);
+        int row = first.mapY;
+        Play.Shoot();
+        Assert.Equal(row + 1, first.mapY);
+        Assert.Equal(2, (int)Play.Blocks.stage);
+        Assert.Equal("2", Net_ST.I.LOADTEXT("Stage", ""));
+        Assert.Equal("2", STD.I.PLAYING_STAGE);
+        Assert.Contains("mapBlockGlood2", Net_ST.I.LOADTEXT("userData", ""));
+        Assert.Equal(2, Singleton<PlayerManager>.Instance.bestscore);
+    }
+
+    [Fact]
+    public void G5_AdderAddsABallAndFieldItemsAct()
+    {
+        Play.ToGame();
+        EmptyBoard(5);
+        Play.Blocks.CreateNewAdder(3, 6);
+        Singleton<FieldItemManager>.Instance.CreateNewHolder(9, 3, 4);
+        Play.Blocks.CreateNewBlock(0, 0, 2, 9);
+        Play.Blocks.CreateNewBlock(0, 6, 2, 9);
+        Singleton<FieldItemManager>.Instance.CreateNewHolder(1, 3, 2);
+        int balls = Play.Balls.BallIngre;
+        Play.Shoot(dx: 0);
+        Assert.Equal(balls + 1, Play.Balls.BallIngre);
+        Assert.Equal(1, Net_ST.I.INVEN_GEM);
+        Assert.Equal(7, At(0, 3).Glood);
+        Assert.Equal(7, At(6, 3).Glood);
+    }
+
+    [Fact]
+    public void G6_BossFishComesEveryThirtyStages()
+    {
+        Play.ToGame();
+        EmptyBoard(29);
+        Play.Balls.NextTurn();
+        Assert.Equal(30, (int)Play.Blocks.stage);
+        Assert.Contains(Play.Blocks.blockCont, b => b.gameObject.activeSelf && b.coffee is MetalBlock);
+        Assert.True(Play.Blocks.warnEffect.activeSelf);
+    }
+
+    [Fact]
+    public void G7_SkillsCostStarsAndAShortageOffersTheShop()
+    {
+        Play.ToGame();
+        Play.Tap("Btn_Skill");
+        Assert.Equal(4, Play.Balls.gameState);
+        Play.Tap("Skills/Slot_1");
+        Assert.Contains("상점으로 이동하시겠습니까?", Play.Screen);
+        Play.Tap("PopupYesNo/Btn_Cancel");
+        Assert.Equal(0, Play.Balls.gameState);
+
+        Singleton<PlayerManager>.Instance.AddStar(100);
+        Host.Wait(0.2f);
+        Play.Tap("Btn_Skill");
+        Play.Tap("Skills/Slot_1");
+        Assert.Equal(100 - 10 + 5, Net_ST.I.INVEN_GEM);
+        Assert.Equal(20, Singleton<PlayerManager>.Instance.GetItemPrice(0));
+        Host.Wait(1.5f);
+        Assert.Equal(2, (int)Play.Blocks.stage);
+        Assert.Equal(0, Play.Blocks.blockCont.Count(b => b.gameObject.activeSelf && b.mapY >= 2));
+    }
+
+    [Fact]
+    public void G8_PauseFreezesPlayAndResumesOrGoesHome()
+    {
+        Play.ToGame();
+        Host.Drag(360, 300, 300, 700);
+        Play.Tap("Btn_Pause");
+        Assert.Equal(4, Play.Balls.gameState);
+        Assert.True(Play.Balls.shootFreeze);
+        var ball = Object.FindObjectsOfType<Broker>().First();
+        var at = ball.transform.position;
+        Host.Wait(1f);
+        Assert.Equal(at, ball.transform.position);
+        Play.Tap("PopupPause/Btn_Cancel");
+        Assert.Equal(2, Play.Balls.gameState);
+        Assert.False(Play.Balls.shootFreeze);
+
+        Host.Back();
+        Host.Wait(0.5f);
+        Assert.NotNull(Play.Popup("PopupPause"));
+        Play.Tap("PopupPause/Btn_Ok");
+        Host.Wait(1f);
+        Assert.Equal("MainScene", Player.ActiveSceneName);
+    }
+
+    [Fact]
+    public void G9_GameOverOffersAContinueThenTheGameOverScreen()
+    {
+        Play.ToGame();
+        EmptyBoard(9);
+        Play.Blocks.CreateNewBlock(0, 2, 7, 9);
+        Play.Balls.NextTurn();
+        Assert.True(Host.Find("PopupParent/Continue") != null);
+        Assert.Equal(BallManager.GAME_STATE.DIE, Play.Balls.gameState);
+        Play.Tap("Continue/Btn_GiveUp");
+        Assert.Equal("10", Host.Find("GameOver/finalScore").GetComponent<UILabel>().text);
+        Play.Tap("GameOver/Btn_Retry");
+        Assert.Equal(1, (int)Play.Blocks.stage);
+        Assert.Equal(0, Play.Balls.gameState);
+    }
+
+    [Fact]
+    public void G10_FastButtonDoublesTheSpeedForAWhile()
+    {
+        Play.ToGame();
+        int ads = G.Ads.InterstitialAd.Shown;
+        Play.Tap("Btn_Fast");
+        Assert.Equal(ads + 1, G.Ads.InterstitialAd.Shown);
+        Assert.Equal(2, Play.Balls.fastMove);
+        Assert.Equal(2f, Time.timeScale);
+        Singleton<PlayerManager>.Instance.speedTime = 0.1f;
+        Host.Wait(0.5f);
+        Assert.Equal(1, Play.Balls.fastMove);
+        Assert.Equal(1f, Time.timeScale);
+    }
+
+    [Fact]
+    public void G11_PlayCountsQuestProgress()
+    {
+        Play.ToGame();
+        EmptyBoard(5);
+        Play.Blocks.CreateNewBlock(0, 3, 5, 1);
+        Play.Shoot(dx: 0);
+        var quests = Singleton<QuestManager>.Instance;
+        Assert.Equal(1, quests.userdata.act_count[(int)GlobalDefines.g_QuestType.ALL_CLEAR]);
+        Assert.Contains("\"act_count\"", Net_ST.I.Server.Get(Net_ST.I.LOADTEXT("LOGIN_UID", ""), "quest_state"));
+    }
+}
