@@ -104,14 +104,32 @@ public class GameSceneTests
     }
 
     [Fact]
-    public void G6_BossFishComesEveryThirtyStages()
+    public void G6_SpecialBlocksComeWithTheStagesAndTheBossFishEveryThirty()
     {
         Play.ToGame();
+        Play.Blocks.stage = 4;
+        var kinds = new System.Collections.Generic.HashSet<string>();
+        for (int i = 0; i < 24; i++)
+        {
+            Play.Blocks.BreakBlockAll();
+            Host.Wait(1.2f);
+            foreach (var b in Play.Blocks.blockCont.Where(b => b.gameObject.activeSelf)) kinds.Add(b.coffee.GetType().Name);
+        }
+        Assert.Empty(Play.Errors);
+        Assert.Equal(28, (int)Play.Blocks.stage);
+        Assert.Superset(new System.Collections.Generic.HashSet<string> { "TriBlock", "DominoBlock", "NinjaBlock", "IceBlock" }, kinds);
+
         EmptyBoard(29);
         Play.Balls.NextTurn();
         Assert.Equal(30, (int)Play.Blocks.stage);
-        Assert.Contains(Play.Blocks.blockCont, b => b.gameObject.activeSelf && b.coffee is MetalBlock);
+        var boss = Play.Blocks.blockCont.Single(b => b.gameObject.activeSelf && b.coffee is MetalBlock);
         Assert.True(Play.Blocks.warnEffect.activeSelf);
+        int stars = Net_ST.I.INVEN_GEM;
+        boss.coffee.CollapseSelf();
+        Host.Wait(0.5f);
+        Assert.True(Net_ST.I.INVEN_GEM >= stars + 10);
+        Assert.Equal(1, Singleton<QuestManager>.Instance.userdata.act_count[(int)GlobalDefines.g_QuestType.FISH]);
+        Assert.Empty(Play.Errors);
     }
 
     [Fact]

@@ -1,6 +1,7 @@
 // Drives the host's scenes like a user: a fresh data folder per test, the start-up popups passed.
 using System;
 using System.IO;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -10,12 +11,14 @@ using Xunit;
 public static class Play
 {
     public static string Dir;
+    public static readonly List<string> Errors = new List<string>();
 
     /// <summary>Starts the program; a fresh data folder unless it is a restart.</summary>
     public static void Start(bool restart = false)
     {
         if (!restart) Dir = Path.Combine(Path.GetTempPath(), "cat-tests", Guid.NewGuid().ToString("N"));
-        Player.LogSink = _ => { };
+        Errors.Clear();
+        Player.LogSink = s => { if (s.StartsWith("[exception]")) Errors.Add(s); };
         Host.Boot(Dir);
         Host.Wait(1f);
     }
@@ -24,6 +27,7 @@ public static class Play
     {
         Assert.True(Host.Tap(path), "nothing to tap at " + path + "\n" + Host.Screen());
         Host.Wait(0.5f);
+        Assert.Empty(Errors);
     }
 
     /// <summary>Terms (both toggles), notice, other games, attendance: the menu is ready.</summary>
@@ -56,5 +60,6 @@ public static class Play
     {
         Host.Drag(360, 300, 360 + dx, 700);
         for (float t = 0; t < seconds && Balls.gameState != 0; t += 0.5f) Host.Wait(0.5f);
+        Assert.Empty(Errors);
     }
 }

@@ -183,6 +183,12 @@ public class STM
         pop.m_BtnCancel = UiKit.Button("Btn_Cancel", root.transform, pop, "Close").gameObject;
         pop.m_BtnClose = UiKit.Button("Btn_Close", root.transform, pop, "Close").gameObject;
         UiKit.Closing(root, pop, "Closed");
+        // An answered popup leaves the popup layer before the answer reaches the caller, so the
+        // caller finds the layer free (SceneMain opens its next popup only on an empty layer).
+        var layer = root.AddComponent<PopupLayer>();
+        foreach (var b in new[] { pop.m_BtnOk, pop.m_BtnCancel, pop.m_BtnClose })
+            b.GetComponent<UIButton>().onClick.Insert(0, new EventDelegate(layer, "Leave"));
+        pop.m_sprite_shadow.GetComponent<UIEventTrigger>().onClick.Add(new EventDelegate(layer, "Leave"));
         return pop;
     }
 
@@ -258,6 +264,17 @@ public class STM
         return go;
     }
     #endregion
+}
+
+/// <summary>Takes an answered popup off its popup layer while it closes.</summary>
+public class PopupLayer : MonoBehaviour
+{
+    public void Leave()
+    {
+        var layer = transform.parent;
+        if (layer != null && layer.parent != null && GetComponent<ScriptPopupOk>().m_UI_SATATE == ScriptPopupOk.UI_STATE.READY_TOUCH)
+            transform.parent = layer.parent;
+    }
 }
 
 /// <summary>Builds the framework's UI objects from code (its prefabs, in the plainest form).</summary>
