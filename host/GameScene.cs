@@ -106,7 +106,7 @@ public static class GameScene
         // UI: labels, buttons and the popups under PopupParent
         balls.IngreLabel = Kit.Label(ui, "Label_Balls");
         pop.m_StarLabel = Kit.Label(ui, "Label_Stars").gameObject;
-        pop.rankingPop = MainSceneRanking();
+        pop.rankingPop = MainScene.Ranking();
         pop.m_PopupShop = MainScene.Shop();
 
         var pause = Kit.Node("Pause", pop.gameObject).AddComponent<PauseUI>();
@@ -158,17 +158,6 @@ public static class GameScene
         Kit.Fill(fast);
         Kit.Button(menu, "Btn_Fast", fast, "DoYourJob");
         Kit.Fill(Kit.Node("Fish", ui).AddComponent<FishUI>());
-    }
-
-    static GameObject MainSceneRanking()
-    {
-        var rank = Kit.Popup<ScriptPopupRanking>("PopupRanking", "Btn_RewardList", "Show_RewardList", "Btn_Close", "Close");
-        Kit.Add<UITable>(rank.m_item_table);
-        Kit.Add<UIScrollView>(rank.m_item_panel);
-        MainScene.RankRow(rank.m_row_rank);
-        Kit.Label(rank.m_my_reward, "Label_갯수");
-        Kit.Add<UISprite>(Kit.Node("Sprite_아이콘", rank.m_my_reward));
-        return rank.gameObject;
     }
 
     static BoxCollider2D Box(GameObject go, float w, float h, bool trigger = false)

@@ -37,14 +37,10 @@ public static class MainScene
         option.m_PopupLanguage = SubPopup("PopupLanguage", "언어");
         main.m_PopupOption = option.gameObject;
 
-        var rank = Kit.Popup<ScriptPopupRanking>("PopupRanking", "Btn_RewardList", "Show_RewardList", "Btn_Close", "Close");
-        Kit.Add<UITable>(rank.m_item_table);
-        Kit.Add<UIScrollView>(rank.m_item_panel);
-        RankRow(rank.m_row_rank);
-        RewardIcon(rank.m_my_reward);
-        main.m_PopupRanking = rank.gameObject;
+        main.m_PopupRanking = Ranking();
 
         var detail = Kit.Popup<ScriptPopupRanking_Detail>("PopupRanking_Detail", "Btn_Close", "Close");
+        Kit.Add<UIPanel>(detail.gameObject);
         Kit.Add<UITable>(detail.m_info_table);
         Kit.Add<UIScrollView>(detail.m_info_panel);
         Kit.Label(detail.m_row_info, "Label_순위");
@@ -100,7 +96,18 @@ public static class MainScene
         Kit.Add<UISprite>(Kit.Node("Sprite_아이콘", icon));
     }
 
-    public static void RankRow(GameObject row)
+    public static GameObject Ranking()
+    {
+        var rank = Kit.Popup<ScriptPopupRanking>("PopupRanking", "Btn_RewardList", "Show_RewardList", "Btn_Close", "Close");
+        Kit.Add<UIPanel>(rank.gameObject);
+        Kit.Add<UITable>(rank.m_item_table);
+        Kit.Add<UIScrollView>(rank.m_item_panel);
+        RankRow(rank.m_row_rank);
+        RewardIcon(rank.m_my_reward);
+        return rank.gameObject;
+    }
+
+    static void RankRow(GameObject row)
     {
         Kit.Label(row, "Label_<#112>순위");
         var body = Kit.Node("Sprite_본문박스", row);
@@ -116,8 +123,9 @@ public static class MainScene
         Kit.Add<UITable>(shop.m_shop_0_item_table);
         Kit.Add<UIScrollView>(shop.m_shop_0_item_panel);
         var row = shop.m_RowBase_item;
-        Kit.Button(row, "Btn_Buy", shop, "ShopDetail");
-        row.GetComponent<UIButton>();
+        var buy = new EventDelegate(shop, "ShopDetail");
+        buy.parameters[0].obj = row;
+        Kit.Add<UIButton>(row).onClick.Add(buy);
         var own = Kit.Node("Sprite_보유백판", row);
         Kit.Label(own, "Label_개수");
         Kit.Add<UISprite>(Kit.Node("Sprite_아이콘", row));

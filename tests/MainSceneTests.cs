@@ -101,6 +101,11 @@ public class MainSceneTests
         Assert.Equal("1", rank.m_my_rank.text);
         Assert.Equal("12", rank.m_my_point.text);
         Assert.Equal(1, STD.I.PLAYING_RANK);
+
+        Play.Tap("PopupRanking(Clone)/Btn_RewardList");
+        var detail = UnityEngine.Object.FindObjectOfType<ScriptPopupRanking_Detail>();
+        Assert.Equal(4, detail.m_info_table.transform.childCount);
+        Assert.Equal("In the 10% Rank", detail.m_info_table.transform.GetChild(1).Find("Label_순위").GetComponent<UILabel>().text);
     }
 
     [Fact]
@@ -114,6 +119,11 @@ public class MainSceneTests
         var rows = shop.m_shop_0_item_table.transform.Cast<Transform>().Where(t => t.gameObject.activeSelf).ToList();
         Assert.Equal(2, rows.Count);
 
+        Play.Tap("Item_heart");
+        Play.Tap("PopupShop(Clone)/PopupYesNo/Btn_Ok");
+        Assert.Equal(10, Net_ST.I.INVEN_GEM);
+        Assert.Equal("1", Host.Find("Item_heart/Sprite_보유백판/Label_개수").GetComponent<UILabel>().text);
+
         Play.Tap("PopupShop(Clone)/Btn_Buy_Gem_0");
         Assert.Contains("실패", Play.Screen);
         Play.Tap("PopupShop(Clone)/PopupOk/Btn_Ok");
@@ -122,7 +132,7 @@ public class MainSceneTests
         Play.Tap("PopupShop(Clone)/PopupOk/Btn_Ok");
         Play.Tap("PopupShop(Clone)/Btn_VideoAd");
         Assert.Contains("광고 보상", Play.Screen);
-        Assert.Equal(20, Net_ST.I.INVEN_GEM);
+        Assert.Equal(10, Net_ST.I.INVEN_GEM);
     }
 
     [Fact]
@@ -142,6 +152,9 @@ public class MainSceneTests
         Host.Wait(0.5f);
         Assert.NotNull(Play.Popup("PopupExit"));
         Play.Tap("PopupExit/Btn_Cancel");
+        Net_ST.I.Alert(MSG_TYPE.SERVER_ALERT, "Maintenance at noon");
+        Host.Wait(0.2f);
+        Assert.Equal("Maintenance at noon", Play.Main.m_top_message.transform.Find("Label").GetComponent<UILabel>().text);
         Assert.False(Player.QuitRequested);
         Host.Back();
         Host.Wait(0.5f);
