@@ -26,6 +26,8 @@ public static class Host
         PlayerPrefs.Save();
         Net_ST.Restart(); STD.Restart(); STM.Restart(); GameServer.Restart();
         G.Ads.RewardAd.NextAnswer = null;
+        G.Platform.Game.Achievements.Clear();
+        G.Platform.Game.Scores.Clear();
         G.Store.NextPurchasePaid = false;
         UnityEngine.Random.InitState(seed);
         Player.RegisterScene("MainScene", MainScene.Build);

@@ -40,7 +40,16 @@ public class GameSceneTests
     {
         Play.ToGame();
         Play.Balls.BallIngre = 3;
-        Host.Drag(360, 300, 300, 600);
+        Host.Find("InputZone_Shoot").SendMessage("OnHover", true);
+        Input.Touch(new Vector3(360, 300), true);
+        Host.Wait(0.1f);
+        Input.Touch(new Vector3(300, 600), true);
+        Host.Wait(0.1f);
+        Assert.Equal(1, Play.Balls.gameState);
+        Assert.NotNull(Host.Find("ShootArrow/Cap"));
+        Assert.True(Host.Find("ShootArrow/subLine").transform.localEulerAngles.z != 0);
+        Input.Touch(new Vector3(300, 600), false);
+        Host.Wait(0.02f);
         Assert.Equal(2, Play.Balls.gameState);
         Host.Wait(0.5f);
         Assert.Equal(3, Object.FindObjectsOfType<Broker>().Length);
@@ -117,6 +126,7 @@ public class GameSceneTests
         }
         Assert.Empty(Play.Errors);
         Assert.Equal(28, (int)Play.Blocks.stage);
+        Assert.Contains("achievement_newbie", G.Platform.Game.Achievements);
         Assert.Superset(new System.Collections.Generic.HashSet<string> { "TriBlock", "DominoBlock", "NinjaBlock", "IceBlock" }, kinds);
 
         EmptyBoard(29);

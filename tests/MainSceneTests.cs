@@ -60,6 +60,7 @@ public class MainSceneTests
     {
         Play.ToMenu();
         Play.Tap("Btn_Option");
+        Assert.Equal("Ver.1.0.0 (sv.1.0.0)", UnityEngine.Object.FindObjectOfType<ScriptPopupOption>().m_Label_version.text);
         Play.Tap("PopupOption(Clone)/Btn_BGM");
         Assert.False(STD.I.OPTION_BGM);
         Assert.True(Host.Find("m_group_BGM/Off").activeSelf);

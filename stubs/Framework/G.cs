@@ -127,7 +127,6 @@ public static class G
         static readonly List<(Type type, Delegate d)> s_listeners = new List<(Type, Delegate)>();
         public static void RegisterListener<T>(Action<T> _listener) { s_listeners.Add((typeof(T), _listener)); }
         public static void UnregisterListenerAll(object _owner) { s_listeners.RemoveAll(l => l.d.Target == _owner); }
-        public static void Raise<T>(T _event) { foreach (var l in s_listeners.Where(l => l.type == typeof(T)).ToList()) ((Action<T>)l.d)(_event); }
     }
 
     public static class ResourceManager

@@ -1,0 +1,190 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class RulesTests
+{
+    static void EmptyBoard(int stage)
+    {
+        Play.Blocks.GameOver();
+        Singleton<FieldItemManager>.Instance.GameOver();
+        Play.Blocks.stage = stage;
+        Host.Wait(0.1f);
+    }
+
+    static string Uid { get { return Net_ST.I.LOADTEXT("LOGIN_UID", ""); } }
+
+    [Fact]
+    public void Nickname_TakenByAnotherAccountIsRefused()
+    {
+        Play.ToMenu();
+        var server = Net_ST.I.Server;
+        server.Set(server.Join(), "nick", "Nabi");
+        Play.Tap("Btn_Ranking");
+        Host.Type("PopupText", "Nabi");
+        Play.Tap("PopupText/Btn_Ok");
+        Assert.Contains("중복된 닉네임입니다.", Play.Screen);
+        Assert.Equal("", STD.I.m_myNick);
+    }
+
+    [Fact]
+    public void RankingReward_ClosingTheWeekMailsTheRewardPaidOnce()
+    {
+        Play.ToMenu();
+        var server = Net_ST.I.Server;
+        server.Set(Uid, "score_week", "30");
+        string other = server.Join();
+        server.Set(other, "score_week", "10");
+        server.CloseWeek();
+        Assert.Null(server.Get(Uid, "score_week"));
+        STD.I.m_myNick = "Nabi";
+
+        Play.Tap("Btn_Ranking");
+        Host.Wait(0.5f);
+        Assert.Equal(100, Net_ST.I.INVEN_GEM);
+        Assert.Contains("랭킹 보상 | 100 stars", Play.Screen);
+        Assert.Equal(1, server.Mails(other).Count);
+        Play.Tap("PopupRanking(Clone)/Btn_Close");
+        Play.Tap("PopupOk/Btn_Ok");
+        Host.Wait(0.5f);
+        Play.Tap("Btn_Ranking");
+        Host.Wait(0.5f);
+        Assert.Equal(100, Net_ST.I.INVEN_GEM);
+    }
+
+    [Fact]
+    public void SkillPrices_StepUpWithUseAndFallWithTheCatDiscount()
+    {
+        Play.ToMenu();
+        var player = Singleton<PlayerManager>.Instance;
+        Assert.Equal(10, player.GetItemPrice(0));
+        player.UseItem(0);
+        Assert.Equal(20, player.GetItemPrice(0));
+        player.UseItem(0);
+        Assert.Equal(30, player.GetItemPrice(0));
+        player.UseItem(0);
+        Assert.Equal(50, player.GetItemPrice(0));
+        player.UpgradeLevel[3] = 2;
+        Assert.Equal(40, player.GetItemPrice(0));
+        player.GameOver();
+        Assert.Equal(8, player.GetItemPrice(0));
+    }
+
+    [Fact]
+    public void Aim_ADragIsHeldAboveTheFloorAndADownwardOrOutsideDragDoesNotShoot()
+    {
+        Play.ToGame();
+        Host.Drag(360, 300, 360, 200);
+        Assert.Equal(0, Play.Balls.gameState);
+        Host.Drag(360, 50, 360, 500);
+        Assert.Equal(0, Play.Balls.gameState);
+
+        Host.Drag(360, 300, 700, 301);
+        Assert.Equal(2, Play.Balls.gameState);
+        Host.Wait(0.05f);
+        var v = Object.FindObjectsOfType<Broker>().Single().ownBody.velocity;
+        Assert.InRange(Vector3.Angle(Vector3.right, v), 9.9f, 10.1f);
+    }
+
+    [Fact]
+    public void BallCount_IsSavedWithoutTheBallUpgradeSoARestartDoesNotCountItTwice()
+    {
+        Play.ToMenu();
+        Net_ST.I.Server.Set(Uid, "up_ball", "2");
+        Play.Tap("Btn_Play");
+        Host.Wait(1.5f);
+        Assert.Equal(3, Play.Balls.BallIngre);
+        Play.Shoot();
+        Assert.Contains("\"ballIngre\": 1", Net_ST.I.LOADTEXT("userData", ""));
+
+        Play.Start(restart: true);
+        Play.Tap("PopupBigBanner(Clone)/Btn_Ok");
+        Play.Tap("PopupOtherGame/Btn_Ok");
+        Play.Tap("Btn_Play");
+        Host.Wait(1.5f);
+        Assert.Equal(3, Play.Balls.BallIngre);
+    }
+
+    [Fact]
+    public void Continue_PaysStarsToReviveOffersTheShopWhenShortAndTheVideoHasNoAd()
+    {
+        Play.ToGame();
+        EmptyBoard(9);
+        Play.Blocks.CreateNewBlock(0, 2, 7, 9);
+        Play.Balls.NextTurn();
+        var cont = Object.FindObjectOfType<ContinueUI>();
+        Assert.Equal("30", cont.priceLabel.text);
+
+        Play.Tap("Continue/Btn_Star");
+        Assert.True(cont.poorPause);
+        Assert.Contains("상점으로 이동하시겠습니까?", Play.Screen);
+        Play.Tap("PopupYesNo/Btn_Cancel");
+        Assert.False(cont.poorPause);
+
+        Play.Tap("Continue/Btn_Video");
+        Host.Wait(0.5f);
+        Assert.Contains("광고 보상 | 실패", Play.Screen);
+        Play.Tap("PopupOk/Btn_Ok");
+
+        Singleton<PlayerManager>.Instance.AddStar(100);
+        Host.Wait(0.2f);
+        Play.Tap("Continue/Btn_Star");
+        Assert.Null(Host.Find("PopupParent/Continue"));
+        Assert.Equal(100 - 30 + 5, Net_ST.I.INVEN_GEM);
+        Assert.Equal(1, Singleton<PlayerManager>.Instance.useReattackChance);
+        Assert.Equal(0, Play.Balls.gameState);
+        Assert.DoesNotContain(Play.Blocks.blockCont, b => b.gameObject.activeSelf && b.mapY >= 7);
+    }
+
+    [Fact]
+    public void FieldItems_CopyBounceAndDeadBallsAllEndTheTurn()
+    {
+        Play.ToGame();
+        foreach (int item in new[] { 4, 5, 7 })
+        {
+            EmptyBoard(5);
+            Singleton<FieldItemManager>.Instance.CreateNewHolder(item, 3, 4);
+            var seen = new HashSet<Broker.g_BallKind>();
+            Host.Drag(360, 300, 360, 700);
+            for (int i = 0; i < 150 && Play.Balls.gameState != 0; i++)
+            {
+                Host.Wait(0.1f);
+                foreach (var b in Object.FindObjectsOfType<Broker>()) seen.Add(b.kind);
+            }
+            Assert.True(Play.Balls.gameState == 0, "item " + item + " " + string.Join(",", seen) + " " + string.Join(";", Object.FindObjectsOfType<Broker>().Select(b => b.kind + "@" + b.transform.localPosition + " v" + b.ownBody.velocity + " trig " + b.ownCollider.isTrigger)));
+            Assert.Empty(Play.Errors);
+            if (item == 4) Assert.Contains(Broker.g_BallKind.COPY, seen);
+            if (item == 5) Assert.Contains(Broker.g_BallKind.BOUNCE, seen);
+            Assert.Equal(6, (int)Play.Blocks.stage);
+        }
+    }
+
+    [Fact]
+    public void Split_ABallStrongerThanTheBlockSplitsAndTwoWideBlocksKeepBothCells()
+    {
+        Play.ToGame();
+        EmptyBoard(5);
+        Play.Blocks.CreateNewBlock(0, 3, 5, 1);
+        Play.Balls.MultiplyBallIngre(2);
+        Assert.True(Play.Balls.multiplyUsed);
+        int most = 0;
+        Host.Drag(360, 300, 360, 700);
+        for (int i = 0; i < 150 && Play.Balls.gameState != 0; i++)
+        {
+            Host.Wait(0.1f);
+            most = System.Math.Max(most, Object.FindObjectsOfType<Broker>().Length);
+        }
+        Assert.Equal(2, most);
+        Assert.False(Play.Balls.multiplyUsed);
+
+        EmptyBoard(5);
+        Play.Blocks.CreateNewBlock(10, 2, 3, 5);
+        var cloud = Play.Blocks.blockMap[2, 3];
+        Assert.Same(cloud, Play.Blocks.blockMap[3, 3]);
+        Play.Blocks.WaveBlocks(1);
+        Host.Wait(0.5f);
+        Assert.Same(cloud, Play.Blocks.blockMap[3, 4]);
+        Assert.Null(Play.Blocks.blockMap[3, 3]);
+    }
+}
