@@ -4,15 +4,6 @@ using Xunit;
 
 public class GameSceneTests
 {
-    /// <summary>An empty board at the given stage, through the game's own GameOver of the pools.</summary>
-    static void EmptyBoard(int stage)
-    {
-        Play.Blocks.GameOver();
-        Singleton<FieldItemManager>.Instance.GameOver();
-        Play.Blocks.stage = stage;
-        Host.Wait(0.1f);
-    }
-
     static BlockHolder At(int x, int y) { return Play.Blocks.blockMap[x, y] as BlockHolder; }
 
     [Fact]
@@ -64,12 +55,12 @@ public class GameSceneTests
     public void G3_HitsCountDownAndClearingTheBoardPaysFiveStarsOnce()
     {
         Play.ToGame();
-        EmptyBoard(5);
+        Play.EmptyBoard(5);
         Play.Blocks.CreateNewBlock(0, 3, 5, 3);
         Play.Shoot(dx: 0);
         Assert.Equal(2, At(3, 6).Glood);
 
-        EmptyBoard(5);
+        Play.EmptyBoard(5);
         Play.Blocks.CreateNewBlock(0, 3, 5, 1);
         Play.Shoot(dx: 0);
         Assert.Equal(5, Net_ST.I.INVEN_GEM);
@@ -98,7 +89,7 @@ public class GameSceneTests
     public void G5_AdderAddsABallAndFieldItemsAct()
     {
         Play.ToGame();
-        EmptyBoard(5);
+        Play.EmptyBoard(5);
         Play.Blocks.CreateNewAdder(3, 6);
         Singleton<FieldItemManager>.Instance.CreateNewHolder(9, 3, 4);
         Play.Blocks.CreateNewBlock(0, 0, 2, 9);
@@ -129,7 +120,7 @@ public class GameSceneTests
         Assert.Contains("achievement_newbie", G.Platform.Game.Achievements);
         Assert.Superset(new System.Collections.Generic.HashSet<string> { "TriBlock", "DominoBlock", "NinjaBlock", "IceBlock" }, kinds);
 
-        EmptyBoard(29);
+        Play.EmptyBoard(29);
         Play.Balls.NextTurn();
         Assert.Equal(30, (int)Play.Blocks.stage);
         var boss = Play.Blocks.blockCont.Single(b => b.gameObject.activeSelf && b.coffee is MetalBlock);
@@ -192,7 +183,7 @@ public class GameSceneTests
     public void G9_GameOverOffersAContinueThenTheGameOverScreen()
     {
         Play.ToGame();
-        EmptyBoard(9);
+        Play.EmptyBoard(9);
         Play.Blocks.CreateNewBlock(0, 2, 7, 9);
         Play.Balls.NextTurn();
         Assert.True(Host.Find("PopupParent/Continue") != null);
@@ -223,7 +214,7 @@ public class GameSceneTests
     public void G11_PlayCountsQuestProgress()
     {
         Play.ToGame();
-        EmptyBoard(5);
+        Play.EmptyBoard(5);
         Play.Blocks.CreateNewBlock(0, 3, 5, 1);
         Play.Shoot(dx: 0);
         var quests = Singleton<QuestManager>.Instance;

@@ -55,6 +55,15 @@ public static class Play
     public static BallManager Balls { get { return Singleton<BallManager>.Instance; } }
     public static BlockManager Blocks { get { return Singleton<BlockManager>.Instance; } }
 
+    /// <summary>An empty board at the given stage, through the game's own GameOver of the pools.</summary>
+    public static void EmptyBoard(int stage)
+    {
+        Blocks.GameOver();
+        Singleton<FieldItemManager>.Instance.GameOver();
+        Blocks.stage = stage;
+        Host.Wait(0.1f);
+    }
+
     /// <summary>Shoots up and to the side and waits until the turn is over.</summary>
     public static void Shoot(float dx = -60, float seconds = 20)
     {

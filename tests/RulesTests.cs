@@ -5,14 +5,6 @@ using Xunit;
 
 public class RulesTests
 {
-    static void EmptyBoard(int stage)
-    {
-        Play.Blocks.GameOver();
-        Singleton<FieldItemManager>.Instance.GameOver();
-        Play.Blocks.stage = stage;
-        Host.Wait(0.1f);
-    }
-
     static string Uid { get { return Net_ST.I.LOADTEXT("LOGIN_UID", ""); } }
 
     [Fact]
@@ -110,7 +102,7 @@ public class RulesTests
     public void Continue_PaysStarsToReviveOffersTheShopWhenShortAndTheVideoHasNoAd()
     {
         Play.ToGame();
-        EmptyBoard(9);
+        Play.EmptyBoard(9);
         Play.Blocks.CreateNewBlock(0, 2, 7, 9);
         Play.Balls.NextTurn();
         var cont = Object.FindObjectOfType<ContinueUI>();
@@ -143,7 +135,7 @@ public class RulesTests
         Play.ToGame();
         foreach (int item in new[] { 4, 5, 7 })
         {
-            EmptyBoard(5);
+            Play.EmptyBoard(5);
             Singleton<FieldItemManager>.Instance.CreateNewHolder(item, 3, 4);
             var seen = new HashSet<Broker.g_BallKind>();
             Host.Drag(360, 300, 360, 700);
@@ -164,7 +156,7 @@ public class RulesTests
     public void Split_ABallStrongerThanTheBlockSplitsAndTwoWideBlocksKeepBothCells()
     {
         Play.ToGame();
-        EmptyBoard(5);
+        Play.EmptyBoard(5);
         Play.Blocks.CreateNewBlock(0, 3, 5, 1);
         Play.Balls.MultiplyBallIngre(2);
         Assert.True(Play.Balls.multiplyUsed);
@@ -178,7 +170,7 @@ public class RulesTests
         Assert.Equal(2, most);
         Assert.False(Play.Balls.multiplyUsed);
 
-        EmptyBoard(5);
+        Play.EmptyBoard(5);
         Play.Blocks.CreateNewBlock(10, 2, 3, 5);
         var cloud = Play.Blocks.blockMap[2, 3];
         Assert.Same(cloud, Play.Blocks.blockMap[3, 3]);
