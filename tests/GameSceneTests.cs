@@ -177,6 +177,12 @@ public class GameSceneTests
         Play.Tap("PopupPause/Btn_Ok");
         Host.Wait(1f);
         Assert.Equal("MainScene", Player.ActiveSceneName);
+        Play.Tap("Btn_Play");
+        Host.Wait(1.5f);
+        Assert.Equal(1, (int)Play.Blocks.stage);
+        Assert.Equal(0, Play.Balls.gameState);
+        Play.Shoot();
+        Assert.Equal(2, (int)Play.Blocks.stage);
     }
 
     [Fact]
