@@ -154,6 +154,8 @@ public static class Host
                 case "show": break;
                 default: note = "commands: tap <path>, drag x1 y1 x2 y2, type <path> <text>, back, wait <s>, show, quit"; break;
             }
+            // a user's pace: the game runs on a moment after each action before the screen is shown
+            if (w[0] != "wait" && w[0] != "show") Wait(0.5f);
             if (note.Length > 0) output.WriteLine(note);
             if (Player.QuitRequested) { output.WriteLine("the game quit"); return; }
             if (Player.MissingScene != null) { output.WriteLine("scene not in this build: " + Player.MissingScene); Player.MissingScene = null; }
