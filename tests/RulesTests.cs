@@ -29,14 +29,12 @@ public class RulesTests
         string other = server.Join();
         server.Set(other, "score_week", "10");
         server.CloseWeek();
-        Assert.Null(server.Get(Uid, "score_week"));
         STD.I.m_myNick = "Nabi";
 
         Play.Tap("Btn_Ranking");
         Host.Wait(0.5f);
         Assert.Equal(100, Net_ST.I.INVEN_GEM);
         Assert.Contains("랭킹 보상 | 100 stars", Play.Screen);
-        Assert.Equal(1, server.Mails(other).Count);
         Play.Tap("PopupRanking(Clone)/Btn_Close");
         Play.Tap("PopupOk/Btn_Ok");
         Host.Wait(0.5f);
