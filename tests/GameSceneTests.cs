@@ -188,10 +188,7 @@ public class GameSceneTests
     [Fact]
     public void G9_GameOverOffersAContinueThenTheGameOverScreen()
     {
-        Play.ToGame();
-        Play.EmptyBoard(9);
-        Play.Blocks.CreateNewBlock(0, 2, 7, 9);
-        Play.Balls.NextTurn();
+        Play.ToGameOver();
         Assert.True(Host.Find("PopupParent/Continue") != null);
         Assert.Equal(BallManager.GAME_STATE.DIE, Play.Balls.gameState);
         Play.Tap("Continue/Btn_GiveUp");
@@ -220,11 +217,17 @@ public class GameSceneTests
     public void G11_PlayCountsQuestProgress()
     {
         Play.ToGame();
-        Play.EmptyBoard(5);
-        Play.Blocks.CreateNewBlock(0, 3, 5, 1);
-        Play.Shoot(dx: 0);
+        Singleton<PlayerManager>.Instance.AddStar(10);
+        Host.Wait(0.2f);
+        Play.Tap("Btn_Skill");
+        Play.Tap("Skills/Slot_1");
+        Host.Wait(1.5f);
+        Play.Blocks.CreateNewBlock(0, 2, 7, 9);
+        Play.Balls.NextTurn();
         var quests = Singleton<QuestManager>.Instance;
-        Assert.Equal(1, quests.userdata.act_count[(int)GlobalDefines.g_QuestType.ALL_CLEAR]);
+        Assert.Equal(1, quests.userdata.act_count[(int)GlobalDefines.g_QuestType.USE_SKILL]);
+        Assert.Equal(1, quests.userdata.act_count[(int)GlobalDefines.g_QuestType.GAME_PLAY]);
+        Host.Wait(0.2f);
         Assert.Contains("\"act_count\"", Net_ST.I.Server.Get(Net_ST.I.LOADTEXT("LOGIN_UID", ""), "quest_state"));
     }
 }

@@ -64,6 +64,15 @@ public static class Play
         Host.Wait(0.1f);
     }
 
+    /// <summary>A block one row above the end line moves onto it with the next wave: game over.</summary>
+    public static void ToGameOver()
+    {
+        ToGame();
+        EmptyBoard(9);
+        Blocks.CreateNewBlock(0, 2, 7, 9);
+        Balls.NextTurn();
+    }
+
     /// <summary>Shoots up and to the side and waits until the turn is over.</summary>
     public static void Shoot(float dx = -60, float seconds = 20)
     {

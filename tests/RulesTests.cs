@@ -99,10 +99,7 @@ public class RulesTests
     [Fact]
     public void Continue_PaysStarsToReviveOffersTheShopWhenShortAndTheVideoHasNoAd()
     {
-        Play.ToGame();
-        Play.EmptyBoard(9);
-        Play.Blocks.CreateNewBlock(0, 2, 7, 9);
-        Play.Balls.NextTurn();
+        Play.ToGameOver();
         var cont = Object.FindObjectOfType<ContinueUI>();
         Assert.Equal("30", cont.priceLabel.text);
 
