@@ -74,7 +74,7 @@ public class RulesTests
         Assert.Equal(2, Play.Balls.gameState);
         Host.Wait(0.05f);
         var v = Object.FindObjectsOfType<Broker>().Single().ownBody.velocity;
-        Assert.InRange(Vector3.Angle(Vector3.right, v), 9.9f, 10.1f);
+        Assert.InRange(Vector3.Angle(new Vector3(1, 0), v), 9.9f, 10.1f);
     }
 
     [Fact]

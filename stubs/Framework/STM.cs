@@ -135,7 +135,6 @@ public class STM
 
     Dictionary<string, string> m_text;
     Dictionary<string, string[][]> m_tables = new Dictionary<string, string[][]>();
-    public readonly List<string> Toasts = new List<string>();
 
     static string DataFile(string _name) { return Path.Combine(AppContext.BaseDirectory, "Data", _name); }
 
@@ -158,7 +157,7 @@ public class STM
 
     public bool Is_PRESS_BACK(MonoBehaviour _sender) { return Input.GetKeyUp(KeyCode.Escape); }
 
-    public void ShowToast(string _msg, string _x = "") { Toasts.Add(_msg); Debug.Log("toast: " + _msg); }
+    public void ShowToast(string _msg, string _x = "") { Debug.Log("toast: " + _msg); }
 
     public void FlyItem(MonoBehaviour _sender, Vector3 _from, Vector3 _to, string _itemUid) { Debug.Log("fly item " + _itemUid); }
 

@@ -94,7 +94,7 @@ public class UIAtlas : UnityEngine.Object { }
 public class UIRect : MonoBehaviour
 {
     [Serializable]
-    public class AnchorPoint { public Transform target; public float relative; public int absolute; }
+    public class AnchorPoint { public Transform target; public int absolute; }
     public AnchorPoint leftAnchor = new AnchorPoint();
     public AnchorPoint rightAnchor = new AnchorPoint();
     public AnchorPoint bottomAnchor = new AnchorPoint();
@@ -105,7 +105,6 @@ public class UIWidget : UIRect
 {
     public int width = 100;
     public int height = 100;
-    public int depth;
     public Color color = Color.white;
     public float alpha { get { return color.a; } set { color.a = value; } }
     public void MakePixelPerfect() { }
@@ -156,10 +155,9 @@ public class UIPanel : UIRect
 public class UIButton : MonoBehaviour
 {
     public List<EventDelegate> onClick = new List<EventDelegate>();
-    public bool isEnabled = true;
     void OnClick()
     {
-        if (isActiveAndEnabled && isEnabled) EventDelegate.Execute(onClick);
+        if (isActiveAndEnabled) EventDelegate.Execute(onClick);
     }
 }
 
@@ -190,7 +188,6 @@ public class UIInput : MonoBehaviour
     public string value = "";
     public string defaultText = "";
     public Color defaultColor = Color.black;
-    public List<EventDelegate> onSubmit = new List<EventDelegate>();
 }
 
 /// <summary>Lays its active children out in a column.</summary>
@@ -223,9 +220,7 @@ public class UIProgressBar : MonoBehaviour
 /// <summary>Plays nothing audible; counts what it would play.</summary>
 public class UIPlaySound : MonoBehaviour
 {
-    public AudioClip audioClip;
     public float volume = 1f;
-    public float pitch = 1f;
     [NonSerialized] public int played;
     public void Play()
     {
@@ -276,9 +271,7 @@ public abstract class UITweener : MonoBehaviour
         enabled = true;
     }
     public void PlayForward() { Play(true); }
-    public void PlayReverse() { Play(false); }
     public void ResetToBeginning() { mFactor = mDirection < 0 ? 1f : 0f; Sample(mFactor); }
-    public bool Finished { get { return !enabled; } }
 
     protected abstract void Sample(float factor);
 }

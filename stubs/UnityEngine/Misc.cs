@@ -103,7 +103,6 @@ namespace UnityEngine
         public static void SetInt(string k, int v) { Data[k] = v.ToString(); Save(); }
         public static string GetString(string k, string def = "") { return Data.TryGetValue(k, out var v) ? v : def; }
         public static void SetString(string k, string v) { Data[k] = v; Save(); }
-        public static bool HasKey(string k) { return Data.ContainsKey(k); }
         public static void Save() { Directory.CreateDirectory(Player.DataPath); System.IO.File.WriteAllText(File, JsonSerializer.Serialize(Data)); }
     }
 

@@ -82,10 +82,6 @@ namespace UnityEngine
         internal bool awoken;
         public Coroutine StartCoroutine(IEnumerator routine) { return Player.StartCoroutine(this, routine); }
         public void StopAllCoroutines() { Player.StopCoroutines(this); }
-        public void StopCoroutine(Coroutine c) { if (c != null) c.done = true; }
-        public void Invoke(string method, float delay) { StartCoroutine(InvokeLater(method, delay)); }
-        IEnumerator InvokeLater(string method, float delay) { yield return new WaitForSeconds(delay); Messages.Send(this, method); }
-        public static void print(object o) { Debug.Log(o); }
     }
 
     public sealed class GameObject : Object
@@ -166,7 +162,6 @@ namespace UnityEngine
             foreach (var c in components.ToArray())
                 if (c is MonoBehaviour m) { if (arg == null) Messages.Send(m, method); else Messages.Send(m, method, arg); }
         }
-        public bool CompareTag(string t) { return tag == t; }
     }
 
     public class Transform : Component, IEnumerable
@@ -176,11 +171,6 @@ namespace UnityEngine
         public Vector3 localPosition;
         public Vector3 localScale = Vector3.one;
         public Vector3 localEulerAngles;
-        public Quaternion localRotation
-        {
-            get { return Quaternion.Euler(localEulerAngles.x, localEulerAngles.y, localEulerAngles.z); }
-            set { localEulerAngles = new Vector3(0, 0, value.EulerZ); }
-        }
 
         public Transform parent
         {
@@ -227,9 +217,7 @@ namespace UnityEngine
                 localPosition = new Vector3(s.x == 0 ? 0 : d.x / s.x, s.y == 0 ? 0 : d.y / s.y, s.z == 0 ? 0 : d.z / s.z);
             }
         }
-        public Vector3 eulerAngles { get { return localEulerAngles; } set { localEulerAngles = value; } }
         public void Rotate(Vector3 e) { localEulerAngles += e; }
-        public void SetAsLastSibling() { if (_parent != null) { _parent.children.Remove(this); _parent.children.Add(this); } }
     }
 
     /// <summary>Finds message methods by name: most-derived declaration, any visibility.</summary>

@@ -18,7 +18,6 @@ namespace UnityEngine
         public void AddForce(Vector2 f) { velocity += f * (Player.FrameStep / mass); }
         public void Sleep() { sleeping = true; velocity = Vector2.zero; }
         public void WakeUp() { sleeping = false; }
-        public bool IsSleeping() { return sleeping; }
     }
 
     public class Collider2D : Behaviour
