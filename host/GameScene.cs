@@ -158,6 +158,11 @@ public static class GameScene
         Kit.Fill(fast);
         Kit.Button(menu, "Btn_Fast", fast, "DoYourJob");
         Kit.Fill(Kit.Node("Fish", ui).AddComponent<FishUI>());
+        var background = Kit.Node("Background", ui);
+        Kit.Add<AudioSource>(background);
+        var music = background.AddComponent<BGCollecter>();
+        music.screenWidget = balls.BGWidget;
+        Kit.Fill(music);
     }
 
     static BoxCollider2D Box(GameObject go, float w, float h, bool trigger = false)
