@@ -126,6 +126,11 @@ public class GameServer
     public List<Rank> Ranking(string type)
     {
         CloseWeekIfDue();
+        return Ranked();
+    }
+
+    List<Rank> Ranked()
+    {
         return data.accounts.Select(kv => new Rank { uid = kv.Key, nick = kv.Value.values.TryGetValue("nick", out var n) ? n : kv.Key, point = GetInt(kv.Key, "score_week") })
             .Where(r => r.point > 0).OrderByDescending(r => r.point).ToList();
     }
@@ -137,7 +142,7 @@ public class GameServer
     /// <summary>Ends the week: mails each ranked account its reward and clears the weekly scores.</summary>
     public void CloseWeek()
     {
-        var ranking = data.accounts.Select(kv => new Rank { uid = kv.Key, point = GetInt(kv.Key, "score_week") }).Where(r => r.point > 0).OrderByDescending(r => r.point).ToList();
+        var ranking = Ranked();
         for (int i = 0; i < ranking.Count; i++)
         {
             int rank = i + 1;

@@ -75,7 +75,7 @@ namespace UnityEngine
             if (dt <= 0) return;
             var colliders = Player.SceneObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<Collider2D>()).Where(c => c.enabled).ToList();
             var bodies = colliders.OfType<CircleCollider2D>().Select(c => (c, b: c.GetComponent<Rigidbody2D>())).Where(p => p.b != null && !p.b.isKinematic).ToList();
-            var statics = colliders.Where(c => c.GetComponent<Rigidbody2D>() == null || c.GetComponent<Rigidbody2D>().isKinematic).ToList();
+            var statics = colliders.Where(c => { var b = c.GetComponent<Rigidbody2D>(); return b == null || b.isKinematic; }).ToList();
             var now = new HashSet<(Collider2D, Collider2D)>();
             foreach (var (ball, body) in bodies)
             {
