@@ -124,9 +124,9 @@ public static class GameScene
         var cont = Kit.Node("Continue", pop.gameObject).AddComponent<ContinueUI>();
         cont.PopPa = pop;
         cont.gameOverPopup = over.gameObject;
+        cont.videoButton = Kit.Button(cont.gameObject, "Btn_Video", cont, "ContinueVideo").gameObject;
         Kit.Fill(cont);
         Kit.Button(cont.gameObject, "Btn_Star", cont, "ContinueStar");
-        Kit.Button(cont.gameObject, "Btn_Video", cont, "ContinueVideo");
         Kit.Button(cont.gameObject, "Btn_GiveUp", cont, "GiveUp");
         cont.gameObject.SetActive(false);
         pop.conPopup = cont;

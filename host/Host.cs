@@ -2,6 +2,7 @@
 // runs the fixed-step player loop and takes the user's input as typed commands; prints the screen
 // as text.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -16,7 +17,7 @@ public class CiLogo : MonoBehaviour
 
 public static class Host
 {
-    public const int ScreenW = 720, ScreenH = 1280;
+    public const int ScreenH = 1280;
 
     /// <summary>A fresh start of the program on the given data folder.</summary>
     public static void Boot(string dataDir = null, int seed = 1)
@@ -70,12 +71,14 @@ public static class Host
         Player.Step();
     }
 
-    /// <summary>A touch drag in screen units (origin bottom left), over frames.</summary>
+    /// <summary>A touch drag in screen units (origin bottom left), over frames. An open popup takes
+    /// the press, so then no zone gets it.</summary>
     public static void Drag(float x1, float y1, float x2, float y2)
     {
         float f = y1 / ScreenH;
         bool shootZone = GlobalDefines.g_ShootLineYStart <= f && f <= GlobalDefines.g_ShootLineYEnd;
-        Find(shootZone ? "InputZone_Shoot" : "InputZone_Menu")?.SendMessage("OnHover", true);
+        if (!Popups().Any())
+            Find(shootZone ? "InputZone_Shoot" : "InputZone_Menu")?.SendMessage("OnHover", true);
         Input.Touch(new Vector3(x1, y1), true);
         Player.Step();
         for (int i = 1; i <= 10; i++)
@@ -118,16 +121,20 @@ public static class Host
                     sb.AppendLine();
                 }
         }
-        foreach (var parent in Player.Objects.Where(g => g.name == "PopupParent" && g.activeInHierarchy).ToList())
-            foreach (Transform popup in parent.transform)
-            {
-                if (!popup.gameObject.activeInHierarchy) continue;
-                var texts = popup.GetComponentsInChildren<UILabel>().Where(l => !string.IsNullOrEmpty(l.text)).Select(l => l.text.Replace("\n", " ").Replace("\r", ""))
-                    .Concat(popup.GetComponentsInChildren<UIInput>().Select(i => "input: " + (i.value.Length > 0 ? i.value : "[" + i.defaultText + "]")));
-                var buttons = popup.GetComponentsInChildren<UIButton>().Select(b => b.gameObject.name);
-                sb.AppendLine("[" + popup.name + "] " + string.Join(" | ", texts) + "  (" + string.Join(", ", buttons) + ")");
-            }
+        foreach (var popup in Popups())
+        {
+            var texts = popup.GetComponentsInChildren<UILabel>().Where(l => !string.IsNullOrEmpty(l.text)).Select(l => l.text.Replace("\n", " ").Replace("\r", ""))
+                .Concat(popup.GetComponentsInChildren<UIInput>().Select(i => "input: " + (i.value.Length > 0 ? i.value : "[" + i.defaultText + "]")));
+            var buttons = popup.GetComponentsInChildren<UIButton>().Select(b => b.gameObject.name);
+            sb.AppendLine("[" + popup.name + "] " + string.Join(" | ", texts) + "  (" + string.Join(", ", buttons) + ")");
+        }
         return sb.ToString();
+    }
+
+    static IEnumerable<Transform> Popups()
+    {
+        return Player.Objects.Where(g => g.name == "PopupParent" && g.activeInHierarchy).ToList()
+            .SelectMany(p => p.transform.Cast<Transform>()).Where(t => t.gameObject.activeInHierarchy);
     }
 
     /// <summary>Reads one command a line until quit, printing the screen after each.</summary>

@@ -61,6 +61,7 @@ public class BallManager : Singleton<BallManager>
 	bool pressing;
 	bool anchored;
 	float anchorTimer;
+	Vector2 linePoint;
 
 	void Update()
 	{
@@ -90,9 +91,9 @@ public class BallManager : Singleton<BallManager>
 
 		Aim();
 
-		// A ball that has crawled for too long is sent down.
+		// A ball that has crawled in flight for too long is sent down; landed balls are triggers.
 		for (int i = 0; i < balls.Count; i++)
-			if (balls[i] != null && balls[i].stoped && !shootFreeze)
+			if (balls[i] != null && balls[i].stoped && !balls[i].ownCollider.isTrigger && !shootFreeze)
 				SkipBall(balls[i]);
 	}
 
@@ -148,12 +149,6 @@ public class BallManager : Singleton<BallManager>
 		return new Vector2(p.x - BGWidget.width / 2f, p.y - BGWidget.height / 2f);
 	}
 
-	bool InShootZone()
-	{
-		float f = Input.mousePosition.y / BGWidget.height;
-		return GlobalDefines.g_ShootLineYStart <= f && f <= GlobalDefines.g_ShootLineYEnd;
-	}
-
 	/// <summary>The shot direction of the drag, held at least g_AngleLimit above the floor; zero when too short or downward.</summary>
 	Vector2 ShotDirection()
 	{
@@ -178,11 +173,9 @@ public class BallManager : Singleton<BallManager>
 		}
 
 		Vector2 p = TouchPoint();
-		if (Input.GetMouseButtonDown(0) && gameState == (int)GlobalDefines.g_GameState.WAIT && zonePressed && InShootZone())
+		if (Input.GetMouseButtonDown(0) && gameState == (int)GlobalDefines.g_GameState.WAIT && zonePressed)
 		{
 			pressing = true;
-			anchored = false;
-			anchorTimer = 0;
 			mouseStart = p;
 			mouseEnd = p;
 		}
@@ -191,22 +184,24 @@ public class BallManager : Singleton<BallManager>
 
 		if (Input.GetMouseButton(0))
 		{
-			// Holding still for g_AnchorLockTime locks the aim line.
-			if ((p - mouseEnd).magnitude > GlobalDefines.g_AnchorFinger)
-				anchorTimer = 0;
-			else
-				anchorTimer += Time.deltaTime;
 			mouseEnd = p;
-
 			Vector2 dir = ShotDirection();
 			if (dir != Vector2.zero)
 			{
 				gameState = (int)GlobalDefines.g_GameState.DRAG;
-				ShootArrow.SetActive(true);
-				ShootArrow.transform.position = ballParent.position + new Vector3(shootX, 0);
-				ShootArrow.transform.localEulerAngles = new Vector3(0, 0, dir.x > 0 ? -Vector3.Angle(Vector3.up, dir) : Vector3.Angle(Vector3.up, dir));
-				ArrowMaker.MakeLine(ShootArrow.transform.position, -dir);
-				if (!anchored && anchorTimer > GlobalDefines.g_AnchorLockTime)
+				// The line is rebuilt when the aim moves more than g_AnchorFinger; held still for
+				// g_AnchorLockTime it is anchored and kept.
+				if (!ShootArrow.activeSelf || (p - linePoint).magnitude > GlobalDefines.g_AnchorFinger)
+				{
+					linePoint = p;
+					anchored = false;
+					anchorTimer = 0;
+					ShootArrow.SetActive(true);
+					ShootArrow.transform.position = ballParent.position + new Vector3(shootX, 0);
+					ShootArrow.transform.localEulerAngles = new Vector3(0, 0, dir.x > 0 ? -Vector3.Angle(Vector3.up, dir) : Vector3.Angle(Vector3.up, dir));
+					ArrowMaker.MakeLine(ShootArrow.transform.position, -dir);
+				}
+				else if (!anchored && (anchorTimer += Time.deltaTime) > GlobalDefines.g_AnchorLockTime)
 				{
 					anchored = true;
 					ArrowMaker.AnchorLine();
@@ -289,6 +284,13 @@ public class BallManager : Singleton<BallManager>
 	#region balls landing
 	public void DownTrigger(Broker _ball)
 	{
+		// A ball that comes in still flying (a bounce ball's later drop) is landed first.
+		if (!_ball.ownCollider.isTrigger)
+		{
+			_ball.Refresh();
+			_ball.transform.localPosition = new Vector3(Mathf.Clamp(_ball.transform.localPosition.x, -343, 343), 0f);
+			_ball.ownCollider.isTrigger = true;
+		}
 		// The first ball down sets the next launch point; the others roll to it.
 		if (!firstDown)
 		{
@@ -437,7 +439,6 @@ public class BallManager : Singleton<BallManager>
 		gameState = GAME_STATE.DIE;
 		StopAllBall();
 		Singleton<PlayerManager>.Instance.gameOvered = true;
-		Singleton<QuestManager>.Instance.RenewProgress((int)GlobalDefines.g_QuestType.GAME_PLAY, 1);
 		continuePopup.SetActive(true);
 	}
 

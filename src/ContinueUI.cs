@@ -15,14 +15,14 @@ public class ContinueUI : MonoBehaviour
 
 	// Set while the star shortage popup or the exit popup is up; PopupParent clears them.
 	public bool poorPause;
-	public bool gameExitPause = true;
+	public bool gameExitPause;
 
 	int Price { get { return Singleton<PlayerManager>.Instance.GetItemPrice((int)GlobalDefines.g_UseItem.ROLLUP - 1); } }
 
 	void OnEnable()
 	{
 		poorPause = false;
-		gameExitPause = true;
+		gameExitPause = false;
 		priceLabel.text = Price.ToString();
 		chanceLabel.text = Singleton<PlayerManager>.Instance.useReattackChance.ToString();
 		videoButton.SetActive(Singleton<PlayerManager>.Instance.rescueChance);
@@ -30,6 +30,8 @@ public class ContinueUI : MonoBehaviour
 
 	void Update()
 	{
+		// Like the game over screen, the offer holds the popup state so no play or pause runs under it.
+		Singleton<BallManager>.Instance.gameState = 4;
 		if (poorPause)
 			return;
 		if (Input.GetKeyUp(KeyCode.Escape))
@@ -84,6 +86,7 @@ public class ContinueUI : MonoBehaviour
 
 	public void GiveUp()
 	{
+		Singleton<QuestManager>.Instance.RenewProgress((int)GlobalDefines.g_QuestType.GAME_PLAY, 1);
 		gameObject.SetActive(false);
 		gameOverPopup.SetActive(true);
 	}

@@ -39,6 +39,8 @@ public class GameSceneTests
         Assert.Equal(1, Play.Balls.gameState);
         Assert.NotNull(Host.Find("ShootArrow/Cap"));
         Assert.True(Host.Find("ShootArrow/subLine").transform.localEulerAngles.z != 0);
+        Host.Wait(0.2f);
+        Assert.InRange(Host.Find("ShootArrow/mainLine/Arrow_0").transform.localPosition.y, 0.02f, 0.1f);
         Input.Touch(new Vector3(300, 600), false);
         Host.Wait(0.02f);
         Assert.Equal(2, Play.Balls.gameState);
@@ -76,7 +78,10 @@ public class GameSceneTests
         Play.ToGame();
         var first = Play.Blocks.blockCont.First(b => b.gameObject.activeSelf);
         int row = first.mapY;
-        Play.Shoot();
+        // the first balls bounce back from a low block; once it breaks, the others fly on for seconds
+        Play.Blocks.CreateNewBlock(0, 3, 7, 3);
+        Play.Balls.BallIngre = 16;
+        Play.Shoot(dx: 0);
         Assert.Equal(row + 1, first.mapY);
         Assert.Equal(2, (int)Play.Blocks.stage);
         Assert.Equal("2", Net_ST.I.LOADTEXT("Stage", ""));
@@ -189,8 +194,16 @@ public class GameSceneTests
     public void G9_GameOverOffersAContinueThenTheGameOverScreen()
     {
         Play.ToGameOver();
-        Assert.True(Host.Find("PopupParent/Continue") != null);
         Assert.Equal(BallManager.GAME_STATE.DIE, Play.Balls.gameState);
+        Host.Wait(0.1f);
+        Assert.True(Host.Find("PopupParent/Continue") != null);
+        // the offer holds the popup state: one back press, one pause popup, and no shot under it
+        Host.Back();
+        Assert.Single(Play.Screen.Split('\n'), l => l.Contains("Pause] "));
+        Play.Tap("PopupPause/Btn_Cancel");
+        Host.Drag(360, 300, 360, 700);
+        Assert.Equal(4, Play.Balls.gameState);
+        Assert.Empty(Object.FindObjectsOfType<Broker>());
         Play.Tap("Continue/Btn_GiveUp");
         Assert.Equal("10", Host.Find("GameOver/finalScore").GetComponent<UILabel>().text);
         Play.Tap("GameOver/Btn_Retry");
@@ -224,6 +237,7 @@ public class GameSceneTests
         Host.Wait(1.5f);
         Play.Blocks.CreateNewBlock(0, 2, 7, 9);
         Play.Balls.NextTurn();
+        Play.Tap("Continue/Btn_GiveUp");
         var quests = Singleton<QuestManager>.Instance;
         Assert.Equal(1, quests.userdata.act_count[(int)GlobalDefines.g_QuestType.USE_SKILL]);
         Assert.Equal(1, quests.userdata.act_count[(int)GlobalDefines.g_QuestType.GAME_PLAY]);

@@ -73,11 +73,22 @@ public static class Play
         Balls.NextTurn();
     }
 
-    /// <summary>Shoots up and to the side and waits until the turn is over.</summary>
-    public static void Shoot(float dx = -60, float seconds = 20)
+    /// <summary>Shoots up and to the side and waits until the turn is over. At the last look before
+    /// the turn ends, a ball still in the air is within one look of the floor (unless a dead item
+    /// drops it from the air).</summary>
+    public static void Shoot(float dx = -60, float seconds = 20, Action look = null, bool fall = true)
     {
         Host.Drag(360, 300, 360 + dx, 700);
-        for (float t = 0; t < seconds && Balls.gameState != 0; t += 0.5f) Host.Wait(0.5f);
+        var high = new List<string>();
+        for (float t = 0; t < seconds && Balls.gameState != 0; t += 0.05f)
+        {
+            look?.Invoke();
+            high = UnityEngine.Object.FindObjectsOfType<Broker>().Where(b => !b.ownCollider.isTrigger && b.transform.localPosition.y > -b.ownBody.velocity.y * 0.05f)
+                .Select(b => b.kind + " at " + b.transform.localPosition).ToList();
+            Host.Wait(0.05f);
+        }
+        Assert.Equal(0, Balls.gameState);
+        if (fall) Assert.Empty(high);
         Assert.Empty(Errors);
     }
 }

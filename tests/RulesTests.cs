@@ -97,7 +97,7 @@ public class RulesTests
     }
 
     [Fact]
-    public void Continue_PaysStarsToReviveOffersTheShopWhenShortAndTheVideoHasNoAd()
+    public void Continue_PaysStarsOrAWatchedVideoToReviveOnceEachAndCountsOneGamePlayed()
     {
         Play.ToGameOver();
         var cont = Object.FindObjectOfType<ContinueUI>();
@@ -122,6 +122,22 @@ public class RulesTests
         Assert.Equal(1, Singleton<PlayerManager>.Instance.useReattackChance);
         Assert.Equal(0, Play.Balls.gameState);
         Assert.DoesNotContain(Play.Blocks.blockCont, b => b.gameObject.activeSelf && b.mapY >= 7);
+
+        Play.Blocks.CreateNewBlock(0, 2, 7, 9);
+        Play.Balls.NextTurn();
+        G.Ads.RewardAd.NextAnswer = new G.Ads.Result { IsSuccess = true };
+        Play.Tap("Continue/Btn_Video");
+        Host.Wait(0.5f);
+        Assert.Null(Host.Find("PopupParent/Continue"));
+        Assert.False(Singleton<PlayerManager>.Instance.rescueChance);
+        Assert.Equal(0, Play.Balls.gameState);
+
+        Play.Blocks.CreateNewBlock(0, 2, 7, 9);
+        Play.Balls.NextTurn();
+        Host.Wait(0.1f);
+        Assert.Null(Host.Find("Continue/Btn_Video"));
+        Play.Tap("Continue/Btn_GiveUp");
+        Assert.Equal(1, Singleton<QuestManager>.Instance.userdata.act_count[(int)GlobalDefines.g_QuestType.GAME_PLAY]);
     }
 
     [Fact]
@@ -133,14 +149,9 @@ public class RulesTests
             Play.EmptyBoard(5);
             Singleton<FieldItemManager>.Instance.CreateNewHolder(item, 3, 4);
             var seen = new HashSet<Broker.g_BallKind>();
-            Host.Drag(360, 300, 360, 700);
-            for (int i = 0; i < 150 && Play.Balls.gameState != 0; i++)
-            {
-                Host.Wait(0.1f);
-                foreach (var b in Object.FindObjectsOfType<Broker>()) seen.Add(b.kind);
-            }
-            Assert.True(Play.Balls.gameState == 0, "item " + item + " " + string.Join(",", seen) + " " + string.Join(";", Object.FindObjectsOfType<Broker>().Select(b => b.kind + "@" + b.transform.localPosition + " v" + b.ownBody.velocity + " trig " + b.ownCollider.isTrigger)));
-            Assert.Empty(Play.Errors);
+            Play.Balls.BallIngre = item == 7 ? 1 : 4;
+            Play.Balls.BallIngre = 4;
+            Play.Shoot(dx: 0, look: () => { foreach (var b in Object.FindObjectsOfType<Broker>()) seen.Add(b.kind); }, fall: item != 7);
             if (item == 4) Assert.Contains(Broker.g_BallKind.COPY, seen);
             if (item == 5) Assert.Contains(Broker.g_BallKind.BOUNCE, seen);
             Assert.Equal(6, (int)Play.Blocks.stage);
@@ -156,12 +167,7 @@ public class RulesTests
         Play.Balls.MultiplyBallIngre(2);
         Assert.True(Play.Balls.multiplyUsed);
         int most = 0;
-        Host.Drag(360, 300, 360, 700);
-        for (int i = 0; i < 150 && Play.Balls.gameState != 0; i++)
-        {
-            Host.Wait(0.1f);
-            most = System.Math.Max(most, Object.FindObjectsOfType<Broker>().Length);
-        }
+        Play.Shoot(dx: 0, look: () => most = System.Math.Max(most, Object.FindObjectsOfType<Broker>().Length));
         Assert.Equal(2, most);
         Assert.False(Play.Balls.multiplyUsed);
 
