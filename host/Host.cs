@@ -28,7 +28,6 @@ public static class Host
         Net_ST.Restart(); STD.Restart(); STM.Restart(); GameServer.Restart();
         G.Ads.RewardAd.NextAnswer = null;
         G.Platform.Game.Achievements.Clear();
-        G.Platform.Game.Scores.Clear();
         G.Store.NextPurchasePaid = false;
         UnityEngine.Random.InitState(seed);
         Player.RegisterScene("MainScene", MainScene.Build);
@@ -38,6 +37,15 @@ public static class Host
     }
 
     public static void Wait(float seconds) { Player.Run(seconds); }
+
+    /// <summary>A user's pace: the game runs on a moment after an action, and on until the popups
+    /// that opened are ready for a touch.</summary>
+    public static void Pace()
+    {
+        Wait(0.5f);
+        for (int i = 0; i < 10 && Player.Objects.Any(g => g.activeInHierarchy && g.GetComponent<ScriptPopupOk>()?.m_UI_SATATE == ScriptPopupOk.UI_STATE.CREATED); i++)
+            Wait(0.1f);
+    }
 
     /// <summary>An object by its path from the scene root, or by the end of its path.</summary>
     public static GameObject Find(string path)
@@ -101,6 +109,9 @@ public static class Host
         {
             var main = UnityEngine.Object.FindObjectOfType<SceneMain>();
             sb.AppendLine("state " + main.m_UI_SATATE + "  nick '" + main.m_nickname.text + "'  stage " + main.m_stage_now.text + "  rank " + main.m_rank_now.text + "  stars " + Net_ST.I.INVEN_GEM);
+            sb.AppendLine("quest badge " + (main.m_QuestNotiCheck.notice.activeSelf ? "on" : "off") + "  cats " + main.m_CatFishUI.catCount.text + "  quest cats " + main.m_CatFishUI.questCatCount.text);
+            if (main.m_top_message.GetComponent<TweenPosition>().tweenFactor > 0)
+                sb.AppendLine("banner: " + main.m_top_message.transform.Find("Label").GetComponent<UILabel>().text);
         }
         if (Player.ActiveSceneName == "GameScene")
         {
@@ -161,8 +172,7 @@ public static class Host
                 case "show": break;
                 default: note = "commands: tap <path>, drag x1 y1 x2 y2, type <path> <text>, back, wait <s>, show, quit"; break;
             }
-            // a user's pace: the game runs on a moment after each action before the screen is shown
-            if (w[0] != "wait" && w[0] != "show") Wait(0.5f);
+            if (w[0] != "wait" && w[0] != "show") Pace();
             if (note.Length > 0) output.WriteLine(note);
             if (Player.QuitRequested) { output.WriteLine("the game quit"); return; }
             if (Player.MissingScene != null) { output.WriteLine("scene not in this build: " + Player.MissingScene); Player.MissingScene = null; }

@@ -131,11 +131,4 @@ public static class Kit
         for (; t != null; t = t.parent) parts.Insert(0, t.gameObject.name);
         return string.Join("/", parts);
     }
-
-    public static IEnumerable<GameObject> All(GameObject root)
-    {
-        yield return root;
-        foreach (Transform c in root.transform)
-            foreach (var g in All(c.gameObject)) yield return g;
-    }
 }

@@ -19,9 +19,7 @@ public static class MainScene
 
         main.m_PopupBigBanner = Kit.OkPopup<ScriptPopupBannerBig>("PopupBigBanner", "공지", "이벤트 안내").gameObject;
         main.m_PopupAttendance = Kit.OkPopup<ScriptPopupAttendance>("PopupAttendance", "출석 보상", "오늘도 와주셔서 감사합니다").gameObject;
-        var five = Kit.OkPopup<ScriptPopupFiveStar>("PopupFiveStar", "별점 평가", "게임이 마음에 드시나요?");
-        Kit.Button(five.gameObject, "Btn_Rate", five, "Button_Rate");
-        main.m_PopupFiveStar = five.gameObject;
+        main.m_PopupFiveStar = Kit.OkPopup<ScriptPopupFiveStar>("PopupFiveStar", "별점 평가", "게임이 마음에 드시나요?").gameObject;
         main.m_PopupInven = Kit.OkPopup<ScriptPopupOk>("PopupInven", "인벤토리", "").gameObject;
         main.m_PopupCoupon = Kit.OkPopup<ScriptPopupOk>("PopupCoupon", "쿠폰", "").gameObject;
         main.m_PopupCatra = Kit.OkPopup<ScriptPopupOk>("PopupCharacter", "캐릭터", "").gameObject;
@@ -58,6 +56,7 @@ public static class MainScene
         Kit.Add<TweenPosition>(main.m_top_message).enabled = false;
         Kit.Label(main.m_top_message, "Label");
         Kit.Add<UILabel>(main.m_Gem);
+        main.m_QuestNotiCheck.notice.SetActive(false);
         main.m_RewardBox_Time.m_animationId = 40009;
         main.m_RewardBox_Per.m_animationId = 40009;
 
@@ -146,6 +145,8 @@ public static class MainScene
         Kit.Add<UITable>(quest.table.gameObject);
         var slot = quest.slotSample;
         Kit.Button(slot.gameObject, "Btn_Reward", slot, "DoYourJob");
+        slot.rewardStar.transform.parent = slot.starParent.transform;
+        slot.rewardCatra.transform.parent = slot.catraParent.transform;
         return quest.gameObject;
     }
 }

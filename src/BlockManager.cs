@@ -1039,7 +1039,7 @@ public class BlockManager : Singleton<BlockManager>
 		for (int i = 0; i < tbl.Count; i++)
 			tbl[i].coffee.CollapseSelf();
 
-		// The state is set to nuTurn at once, so input waits during the 1 second respawn below.
+		// The state is set to OVER (the turn change) at once, so input waits during the 1 second respawn below.
 		Singleton<BallManager>.Instance.gameState = (int)GlobalDefines.g_GameState.OVER;
 		StartCoroutine(NuSponRoutine());
 	}

@@ -1,10 +1,9 @@
-/// <summary>Indices into PlayerManager.UpgradeLevel, in the order of up_ball, up_beam, up_luck, up_price.</summary>
+/// <summary>Indices into PlayerManager.UpgradeLevel that the game names: up_ball, up_beam, up_luck.</summary>
 public enum E_Upgrade
 {
 	ball = 0,
 	event_power = 1,
 	drop_item = 2,
-	price = 3,
 }
 
 public delegate void VideoCallback();

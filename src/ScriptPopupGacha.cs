@@ -14,11 +14,8 @@ public class ScriptPopupGacha : MonoBehaviour
     public UISprite m_catSprite;
     public GameObject m_sprite_shadow;
 
-    public string m_type;
-
     public void Init(string _title, string _type)
     {
-        m_type = _type;
         m_titleLabel.text = STM.I.Trans(_title);
         m_resultLabel.text = string.Empty;
         m_catSprite.gameObject.SetActive(false);

@@ -7,11 +7,8 @@ using LitJson;
 /// </summary>
 public class ScriptPopupShopDetail : ScriptPopupOk
 {
-    public GameObject m_owner;
-
     public void InvenDetail_Init(GameObject _owner, JsonData _package, Dictionary<int, JsonData> _priceDb)
     {
-        m_owner = _owner;
         string price = string.Empty;
         foreach (string key in new[] { "buy_gem", "buy_gold", "buy_heart" })
             if (((IDictionary<string, JsonData>)_package).ContainsKey(key) && (int)_package[key] > 0)

@@ -45,11 +45,11 @@ public class GameSceneTests
         Host.Wait(0.02f);
         Assert.Equal(2, Play.Balls.gameState);
         Host.Wait(0.5f);
-        Assert.Equal(3, Object.FindObjectsOfType<Broker>().Length);
-        Assert.All(Object.FindObjectsOfType<Broker>(), b => Assert.True(b.ownBody.velocity.y != 0 || b.ownBody.velocity.x != 0));
+        Assert.Equal(3, Play.All<Broker>().Length);
+        Assert.All(Play.All<Broker>(), b => Assert.True(b.ownBody.velocity.y != 0 || b.ownBody.velocity.x != 0));
         for (int i = 0; i < 40 && Play.Balls.gameState != 0; i++) Host.Wait(0.5f);
         Assert.Equal(0, Play.Balls.gameState);
-        Assert.Empty(Object.FindObjectsOfType<Broker>());
+        Assert.Empty(Play.All<Broker>());
         Assert.NotEqual(0f, Play.Balls.Meow.Goal);
     }
 
@@ -168,7 +168,7 @@ public class GameSceneTests
         Play.Tap("Btn_Pause");
         Assert.Equal(4, Play.Balls.gameState);
         Assert.True(Play.Balls.shootFreeze);
-        var ball = Object.FindObjectsOfType<Broker>().First();
+        var ball = Play.All<Broker>().First();
         var at = ball.transform.position;
         Host.Wait(1f);
         Assert.Equal(at, ball.transform.position);
@@ -203,7 +203,7 @@ public class GameSceneTests
         Play.Tap("PopupPause/Btn_Cancel");
         Host.Drag(360, 300, 360, 700);
         Assert.Equal(4, Play.Balls.gameState);
-        Assert.Empty(Object.FindObjectsOfType<Broker>());
+        Assert.Empty(Play.All<Broker>());
         Play.Tap("Continue/Btn_GiveUp");
         Assert.Equal("10", Host.Find("GameOver/finalScore").GetComponent<UILabel>().text);
         Play.Tap("GameOver/Btn_Retry");

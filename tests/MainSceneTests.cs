@@ -74,11 +74,18 @@ public class MainSceneTests
         Assert.NotNull(Host.Find("PopupOption(Clone)/PopupLanguage(Clone)"));
         Play.Tap("PopupOption(Clone)/PopupLanguage(Clone)/Btn_Ok");
         Play.Tap("PopupOption(Clone)/Btn_Social");
-        Assert.Equal("", Net_ST.I.LOADTEXT("SOCIAL_TYPE", ""));
+        Assert.Contains("연결 실패 | 소셜 연동에 실패했습니다.", Play.Screen);
+        Play.Tap("PopupOk/Btn_Ok");
+        Play.Tap("PopupOption(Clone)/Btn_FX");
 
         Play.Start(restart: true);
         Assert.False(STD.I.OPTION_BGM);
-        Assert.True(STD.I.OPTION_FX);
+        Assert.False(STD.I.OPTION_FX);
+        Play.Tap("PopupBigBanner(Clone)/Btn_Ok");
+        Play.Tap("PopupOtherGame/Btn_Ok");
+        Play.Tap("Btn_Play");
+        Host.Wait(1.5f);
+        Assert.Equal(0f, Play.All<BallAdder>().Single().GetComponent<UIPlaySound>().volume);
     }
 
     [Fact]
@@ -146,16 +153,20 @@ public class MainSceneTests
     }
 
     [Fact]
-    public void M10_BackKeyAsksBeforeQuitting()
+    public void M10_AServerAlertShowsInTheTopBannerAndTheBackKeyAsksBeforeQuitting()
     {
         Play.ToMenu();
+        string store = System.IO.Path.Combine(Play.Dir, "server.json");
+        System.IO.File.WriteAllText(store, System.IO.File.ReadAllText(store).Replace("\"alerts\":[]", "\"alerts\":[\"Maintenance at noon\"]"));
+        Play.Start(restart: true);
+        Assert.Contains("banner: Maintenance at noon", Play.Screen);
+        Play.Tap("PopupBigBanner(Clone)/Btn_Ok");
+        Play.Tap("PopupOtherGame/Btn_Ok");
+
         Host.Back();
         Host.Wait(0.5f);
         Assert.NotNull(Play.Popup("PopupExit"));
         Play.Tap("PopupExit/Btn_Cancel");
-        Net_ST.I.Alert(MSG_TYPE.SERVER_ALERT, "Maintenance at noon");
-        Host.Wait(0.2f);
-        Assert.Equal("Maintenance at noon", Play.Main.m_top_message.transform.Find("Label").GetComponent<UILabel>().text);
         Assert.False(Player.QuitRequested);
         Host.Back();
         Host.Wait(0.5f);

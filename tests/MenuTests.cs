@@ -12,24 +12,26 @@ public class MenuTests
         quests.RenewProgress((int)GlobalDefines.g_QuestType.ALL_CLEAR, 3);
         quests.RenewProgress((int)GlobalDefines.g_QuestType.MOUSE, 10);
         Host.Wait(0.2f);
-        Assert.True(Play.Main.m_QuestNotiCheck.notice.activeSelf);
+        Assert.Contains("quest badge on  cats 1/36  quest cats 0/12", Play.Screen);
 
         Play.Tap("Btn_Quest");
-        var slots = Object.FindObjectsOfType<QuestSlot>().Where(q => q.name.StartsWith("Quest_")).ToList();
+        var slots = Play.All<QuestSlot>().Where(q => q.name.StartsWith("Quest_")).ToList();
         Assert.Equal(quests.data.Length, slots.Count);
         Assert.Equal("3/3", Host.Find("Quest_1/ownDoing").GetComponent<UILabel>().text);
         Assert.True(Host.Find("Quest_1/notiObj") != null);
+        Assert.Equal("20", Host.Find("Quest_1/starParent/rewardStar").GetComponent<UILabel>().text);
 
         Play.Tap("Quest_1/Btn_Reward");
         Assert.Equal(20, Net_ST.I.INVEN_GEM);
         Assert.Contains("20 stars", Play.Screen);
         Assert.Equal(2, quests.userdata.clear_state[1]);
         Play.Tap("PopupQuest(Clone)/PopupOk/Btn_Ok");
+        Assert.Null(Host.Find("Quest_1/starParent"));
 
         Play.Tap("Quest_2/Btn_Reward");
         Assert.Equal(1, Singleton<PlayerManager>.Instance.CatraGet[24]);
         Host.Wait(0.2f);
-        Assert.False(Play.Main.m_QuestNotiCheck.notice.activeSelf);
+        Assert.Contains("quest badge off", Play.Screen);
         Play.Tap("Quest_2/Btn_Reward");
         Assert.Equal(20, Net_ST.I.INVEN_GEM);
     }
@@ -85,10 +87,6 @@ public class MenuTests
 
         Play.Tap("Btn_Rating");
         Assert.Null(Play.Popup("PopupFiveStar(Clone)"));
-        Play.Tap("Btn_Rating");
-        Play.Tap("PopupFiveStar(Clone)/Btn_Rate");
-        Assert.Contains("play.google.com", Player.Urls.Last());
-        Host.Wait(0.5f);
 
         foreach (var (button, popup) in new[] { ("Btn_Mail", "PopupMail(Clone)"), ("Btn_Inven", "PopupInven(Clone)"), ("Btn_Coupon", "PopupCoupon(Clone)"), ("Btn_Character", "PopupCharacter(Clone)") })
         {

@@ -26,7 +26,7 @@ public static class Play
     public static void Tap(string path)
     {
         Assert.True(Host.Tap(path), "nothing to tap at " + path + "\n" + Host.Screen());
-        Host.Wait(0.5f);
+        Host.Pace();
         Assert.Empty(Errors);
     }
 
@@ -49,6 +49,8 @@ public static class Play
         Assert.Equal("GameScene", Player.ActiveSceneName);
     }
 
+    /// <summary>The components of a type on the active objects of the scene.</summary>
+    public static T[] All<T>() where T : Component { return Player.Objects.Where(g => g.activeInHierarchy).Select(g => g.GetComponent<T>()).Where(c => c != null).ToArray(); }
     public static SceneMain Main { get { return UnityEngine.Object.FindObjectOfType<SceneMain>(); } }
     public static string Screen { get { return Host.Screen(); } }
     public static GameObject Popup(string name) { return Host.Find("PopupParent/" + name); }
@@ -83,7 +85,7 @@ public static class Play
         for (float t = 0; t < seconds && Balls.gameState != 0; t += 0.05f)
         {
             look?.Invoke();
-            high = UnityEngine.Object.FindObjectsOfType<Broker>().Where(b => !b.ownCollider.isTrigger && b.transform.localPosition.y > -b.ownBody.velocity.y * 0.05f)
+            high = All<Broker>().Where(b => !b.ownCollider.isTrigger && b.transform.localPosition.y > -b.ownBody.velocity.y * 0.05f)
                 .Select(b => b.kind + " at " + b.transform.localPosition).ToList();
             Host.Wait(0.05f);
         }

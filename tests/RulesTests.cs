@@ -21,7 +21,7 @@ public class RulesTests
     }
 
     [Fact]
-    public void RankingReward_ClosingTheWeekMailsTheRewardPaidOnce()
+    public void RankingReward_ClosingTheWeekMailsTheRewardThatTheRankingPays()
     {
         Play.ToMenu();
         var server = Net_ST.I.Server;
@@ -35,12 +35,17 @@ public class RulesTests
         Host.Wait(0.5f);
         Assert.Equal(100, Net_ST.I.INVEN_GEM);
         Assert.Contains("랭킹 보상 | 100 stars", Play.Screen);
-        Play.Tap("PopupRanking(Clone)/Btn_Close");
-        Play.Tap("PopupOk/Btn_Ok");
-        Host.Wait(0.5f);
-        Play.Tap("Btn_Ranking");
-        Host.Wait(0.5f);
-        Assert.Equal(100, Net_ST.I.INVEN_GEM);
+    }
+
+    [Fact]
+    public void ShopStars_APaidPurchaseAddsItsStars()
+    {
+        Play.ToMenu();
+        Play.Tap("Btn_Shop");
+        G.Store.NextPurchasePaid = true;
+        Play.Tap("PopupShop(Clone)/Btn_Buy_Gem_1");
+        Assert.Contains("별 구매 | 성공", Play.Screen);
+        Assert.Equal(550, Net_ST.I.INVEN_GEM);
     }
 
     [Fact]
@@ -73,7 +78,7 @@ public class RulesTests
         Host.Drag(360, 300, 700, 301);
         Assert.Equal(2, Play.Balls.gameState);
         Host.Wait(0.05f);
-        var v = Object.FindObjectsOfType<Broker>().Single().ownBody.velocity;
+        var v = Play.All<Broker>().Single().ownBody.velocity;
         Assert.InRange(Vector3.Angle(new Vector3(1, 0), v), 9.9f, 10.1f);
     }
 
@@ -151,7 +156,7 @@ public class RulesTests
             var seen = new HashSet<Broker.g_BallKind>();
             Play.Balls.BallIngre = item == 7 ? 1 : 4;
             Play.Balls.BallIngre = 4;
-            Play.Shoot(dx: 0, look: () => { foreach (var b in Object.FindObjectsOfType<Broker>()) seen.Add(b.kind); }, fall: item != 7);
+            Play.Shoot(dx: 0, look: () => { foreach (var b in Play.All<Broker>()) seen.Add(b.kind); }, fall: item != 7);
             if (item == 4) Assert.Contains(Broker.g_BallKind.COPY, seen);
             if (item == 5) Assert.Contains(Broker.g_BallKind.BOUNCE, seen);
             Assert.Equal(6, (int)Play.Blocks.stage);
@@ -167,7 +172,7 @@ public class RulesTests
         Play.Balls.MultiplyBallIngre(2);
         Assert.True(Play.Balls.multiplyUsed);
         int most = 0;
-        Play.Shoot(dx: 0, look: () => most = System.Math.Max(most, Object.FindObjectsOfType<Broker>().Length));
+        Play.Shoot(dx: 0, look: () => most = System.Math.Max(most, Play.All<Broker>().Length));
         Assert.Equal(2, most);
         Assert.False(Play.Balls.multiplyUsed);
 

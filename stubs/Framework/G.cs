@@ -49,9 +49,8 @@ public static class G
         public static class Game
         {
             public static readonly HashSet<string> Achievements = new HashSet<string>();
-            public static readonly Dictionary<string, int> Scores = new Dictionary<string, int>();
             public static void SetAchievementComplete(string _id) { Achievements.Add(_id); Debug.Log("achievement: " + _id); }
-            public static void ReportLeaderboardScore(string _id, int _score) { Scores[_id] = _score; Debug.Log("leaderboard " + _id + ": " + _score); }
+            public static void ReportLeaderboardScore(string _id, int _score) { Debug.Log("leaderboard " + _id + ": " + _score); }
             public static void ShowAchievementsUi() { Debug.Log("achievements UI"); }
             public static void ShowLeaderboardUi(string _id) { Debug.Log("leaderboard UI " + _id); }
         }
@@ -86,9 +85,8 @@ public static class G
         }
         public static class BannerAd
         {
-            public static int ViewRef;
             public static void Start() { }
-            public static void SetViewStateRef(bool _show) { ViewRef += _show ? 1 : -1; }
+            public static void SetViewStateRef(bool _show) { }
         }
     }
 

@@ -27,6 +27,8 @@ public class GameServer
         public Dictionary<string, Account> accounts { get; set; } = new Dictionary<string, Account>();
         public Dictionary<string, string> social { get; set; } = new Dictionary<string, string>();
         public List<string> adminMails { get; set; } = new List<string>();
+        /// <summary>Alert texts its operator puts here; each is handed out once.</summary>
+        public List<string> alerts { get; set; } = new List<string>();
         /// <summary>Weekly rank rewards: condition, value, rewards.</summary>
         public List<string[]> rankRewards { get; set; } = new List<string[]>
         {
@@ -67,6 +69,14 @@ public class GameServer
         var d = from.Date.AddHours(15);
         while (d.DayOfWeek != DayOfWeek.Monday || d <= from) d = d.AddDays(1);
         return d;
+    }
+
+    public List<string> TakeAlerts()
+    {
+        var taken = data.alerts.ToList();
+        data.alerts.Clear();
+        if (taken.Count > 0) Save();
+        return taken;
     }
 
     public string SkeletonJson() { return JsonSerializer.Serialize(data.skeleton); }

@@ -21,12 +21,11 @@ public class ScriptNet : MonoBehaviour_Event
     public void Event(MSG_TYPE _msg_type, MSG_paser _msg) { Debug.Log("ScriptNet: " + _msg_type + " " + _msg.GetText()); }
 }
 
-public enum ERROR_TYPE { NONE = 0, SERVER = 1, OFFLINE = 2 }
+public enum ERROR_TYPE { NONE = 0, SERVER = 1 }
 
 public enum MSG_TYPE
 {
-    NONE,
-    QUICK_JOIN, QUICK_LOGIN, SOCIAL_LOGIN, SOCIAL_LINK, LOG_OUT,
+    SOCIAL_LOGIN, SOCIAL_LINK, LOG_OUT,
     VALUE_GET, VALUE_SET, INVEN_MONEY,
     MAIL_ADMIN, MAIL_LIST, MAIL_GET, MAIL_DEL,
     RANK_INFO, RANK_MY,
@@ -136,12 +135,9 @@ public class Net_ST
     {
         m_alertForms.RemoveAll(f => f == null || (f is UnityEngine.Object o && o == null));
         if (!m_alertForms.Contains(_sender)) m_alertForms.Add(_sender);
-    }
-    /// <summary>A server push (SERVER_ALERT ...) to every registered form.</summary>
-    public void Alert(MSG_TYPE _type, string _text)
-    {
-        foreach (var f in m_alertForms.ToList())
-            if (!(f is UnityEngine.Object o && o == null)) Post(f, _type, ERROR_TYPE.NONE, "alert", _text);
+        // The server pushes the alerts waiting in its store (SERVER_ALERT text) to the registered forms.
+        foreach (var text in Server.TakeAlerts())
+            foreach (var f in m_alertForms) Post(f, MSG_TYPE.SERVER_ALERT, ERROR_TYPE.NONE, "alert", text);
     }
 
     public IEnumerator QUICK_JOIN(Action<Result> _done)

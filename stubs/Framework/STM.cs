@@ -77,7 +77,7 @@ public class AF_STM
 }
 
 /// <summary>The sprite-animation player: which bundle and animation it shows, its frame and pause
-/// flag. Blank art: a bundle's scripts come from Data/spb/NAME.json where one is shipped.</summary>
+/// flag. Blank art: a bundle's script values come with its art, so none are here.</summary>
 public class AF_SPRITE_ANI : MonoBehaviour
 {
     public string m_sprite = string.Empty;
@@ -85,15 +85,8 @@ public class AF_SPRITE_ANI : MonoBehaviour
     public int m_animationId;
     public float m_frame;
     public bool m_isPause;
-    Dictionary<string, string> m_scripts = new Dictionary<string, string>();
-
-    public void SetSprite(string _name)
-    {
-        m_sprite = _name;
-        var f = Path.Combine(AppContext.BaseDirectory, "Data", "spb", Path.GetFileNameWithoutExtension(_name) + ".json");
-        m_scripts = File.Exists(f) ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(f)) : new Dictionary<string, string>();
-    }
-    public string GetScript(string _key) { return m_scripts.TryGetValue(_key, out var v) ? v : string.Empty; }
+    public void SetSprite(string _name) { m_sprite = _name; }
+    public string GetScript(string _key) { return string.Empty; }
     public void SetAnimation(string _name) { m_animation = _name; m_frame = 0; }
     public int GetAnimationID() { return m_animationId; }
     public void SetFrame(float _frame) { m_frame = _frame; }

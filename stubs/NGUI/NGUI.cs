@@ -217,16 +217,11 @@ public class UIProgressBar : MonoBehaviour
     public float value;
 }
 
-/// <summary>Plays nothing audible; counts what it would play.</summary>
+/// <summary>Plays nothing: there is no audio output. Its volume is what the effects option sets.</summary>
 public class UIPlaySound : MonoBehaviour
 {
     public float volume = 1f;
-    [NonSerialized] public int played;
-    public void Play()
-    {
-        if (enabled && volume > 0) played++;
-    }
-    void OnClick() { if (isActiveAndEnabled) Play(); }
+    public void Play() { }
 }
 
 public abstract class UITweener : MonoBehaviour

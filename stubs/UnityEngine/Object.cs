@@ -32,10 +32,6 @@ namespace UnityEngine
             if (go != null) go.transform.root.gameObject.scene = Player.Persistent;
         }
         public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Clone(original); }
-        public static T[] FindObjectsOfType<T>() where T : Object
-        {
-            return Player.SceneObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<T>()).ToArray();
-        }
         public static T FindObjectOfType<T>() where T : Object
         {
             foreach (var go in Player.SceneObjects())
