@@ -137,7 +137,7 @@ public class Net_ST
         if (!m_alertForms.Contains(_sender)) m_alertForms.Add(_sender);
         // The server pushes the alerts waiting in its store (SERVER_ALERT text) to the registered forms.
         foreach (var text in Server.TakeAlerts())
-            foreach (var f in m_alertForms) Post(f, MSG_TYPE.SERVER_ALERT, ERROR_TYPE.NONE, "alert", text);
+            foreach (var f in m_alertForms) Ok(f, MSG_TYPE.SERVER_ALERT, "alert", text);
     }
 
     public IEnumerator QUICK_JOIN(Action<Result> _done)
