@@ -160,7 +160,7 @@ public static class GameScene
         Kit.Button(menu, "Btn_Fast", fast, "DoYourJob");
         Kit.Fill(Kit.Node("Fish", ui).AddComponent<FishUI>());
         var background = Kit.Node("Background", ui);
-        Kit.Add<AudioSource>(background);
+        Kit.Add<AudioSource>(background).playOnAwake = false; // BGCollecter plays it
         var music = background.AddComponent<BGCollecter>();
         music.screenWidget = balls.BGWidget;
         Kit.Fill(music);

@@ -73,7 +73,7 @@ public static class MainScene
         Kit.Add<AudioSource>(music);
         music.AddComponent<BGMPlayer>().m_target = music.GetComponent<AudioSource>();
         var bg = Kit.Node("MainBG", ui);
-        Kit.Add<AudioSource>(bg);
+        Kit.Add<AudioSource>(bg).playOnAwake = false; // MainBGUI plays it
         var bgui = bg.AddComponent<MainBGUI>();
         bgui.BGname = new[] { "bg_01", "bg_02" };
         Kit.Fill(bgui);

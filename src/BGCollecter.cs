@@ -46,7 +46,7 @@ public class BGCollecter : MonoBehaviour
 				bgscale = 1;
 			}
 			ingameCam.orthographicSize = bgscale * 5;
-			paper.transform.localScale = new Vector3(paper.transform.localScale.x*bgscale, paper.transform.localScale.y*bgscale, 1);
+			paper.transform.localScale = new Vector3(paper.transform.localScale.x*bgscale/before, paper.transform.localScale.y*bgscale/before, 1);
 		}
 		if(bgscale == 0)
 		{
@@ -65,6 +65,7 @@ public class BGCollecter : MonoBehaviour
 		if(STD.I.OPTION_BGM == m_beforState)
 			return;
 		m_beforState = STD.I.OPTION_BGM;
+		m_target.enabled = m_beforState;
 		if(m_target.enabled)
 		{
 			m_target.Play();

@@ -13,11 +13,12 @@ public class BGMPlayer : MonoBehaviour
 	// Update is called once per frame
 	void Update () 
     {
-        // Acts only when OPTION_BGM changes. Play/Stop looks at the enabled state before it is
-        // updated.
+        // Acts only when OPTION_BGM changes. The source is enabled to match it, then played or
+        // stopped.
         if (STD.I.OPTION_BGM != m_beforState)
         {
             m_beforState = STD.I.OPTION_BGM;
+            m_target.enabled = m_beforState;
             if (m_target.enabled)
             {
                 m_target.Play();
@@ -27,7 +28,6 @@ public class BGMPlayer : MonoBehaviour
             {
                 m_target.Stop();
             }
-            m_target.enabled = m_beforState;
         }
 	}
 }

@@ -56,7 +56,7 @@ public class FastButton : MonoBehaviour {
 	public void DoYourJob()
 	{
 		//만약 광고 배속 이용중이면 광고 배속 종료하기
-		if(Singleton<BallManager>.Instance.fastMove == 1)
+		if(Singleton<BallManager>.Instance.fastMove == 2)
 		{
 			Singleton<PlayerManager>.Instance.speedTime = 0f;
 		}

@@ -58,7 +58,9 @@ public class MainBGUI : MonoBehaviour {
 
         m_beforState = STD.I.OPTION_BGM;
 
-        // Uses the source's previous enabled state before enabling it to match the option.
+        // The source is enabled to match the option first, then played or stopped.
+        m_target.enabled = m_beforState;
+
         if (m_target.enabled)
         {
             m_target.Play();
@@ -68,8 +70,6 @@ public class MainBGUI : MonoBehaviour {
         {
             m_target.Stop();
         }
-
-        m_target.enabled = m_beforState;
     }
 
     private void BGLotto()

@@ -40,6 +40,7 @@ public class NinjaBlock : Block
             check[i] = false;
             if (i == holder.mapX)
             {
+                check[i] = true;
                 continue;
             }
             if (BlockManager.Instance.blockMap[i, holder.mapY] != null || (BlockManager.Instance.blockMap[i, holder.mapY + 1] != null && BlockManager.Instance.blockMap[i, holder.mapY + 1].waveMoved))
@@ -54,7 +55,9 @@ public class NinjaBlock : Block
                 candidate.Add(i);
             }
         }
-        // If every column is excluded, candidate is empty and indexing it throws.
+        // If every other column is excluded, the block stays in its own column.
+        if (candidate.Count == 0)
+            candidate.Add(holder.mapX);
         int rand = UnityEngine.Random.Range(0, candidate.Count);
         holder.waveX = candidate[rand] - holder.mapX;
 

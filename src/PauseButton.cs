@@ -6,6 +6,7 @@ public class PauseButton : MonoBehaviour {
 
     private bool losing = false;
     private float losingTimer = 0;
+    private float losingStart = 0;
 
     public void DoYourJob()
     {
@@ -52,6 +53,7 @@ public class PauseButton : MonoBehaviour {
         if (pauseStatus && !Singleton<PersonalADManager>.Instance.AdShow)
         {
             losing = true;
+            losingStart = Time.realtimeSinceStartup;
             DoYourJob();
         }
     }
@@ -61,8 +63,13 @@ public class PauseButton : MonoBehaviour {
         if (Application.platform == RuntimePlatform.WindowsEditor)
             return;
 
+        // Update does not run in the background, so the time away is taken from the real clock.
+        if (losing)
+            losingTimer = Time.realtimeSinceStartup - losingStart;
+
         // Returning after more than 10 seconds away while paused shows an interstitial; if the ad
-        // flag is still set, it is cleared instead and the timer is not reset.
+        // flag is still set, it is cleared instead and the timer is not reset. Any other return
+        // clears the ad flag too.
         if (losingTimer > 10 && Singleton<BallManager>.Instance.gameState == 4 && hasFocus)
         {
             if (Singleton<PersonalADManager>.Instance.AdShow)
@@ -74,6 +81,8 @@ public class PauseButton : MonoBehaviour {
                 Singleton<PersonalADManager>.Instance.IntersitialAd("백그라운드 복귀");
 
         }
+        else if (hasFocus)
+            Singleton<PersonalADManager>.Instance.AdShow = false;
         
         losing = false;
         losingTimer = 0;

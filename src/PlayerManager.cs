@@ -19,7 +19,7 @@ public class PlayerManager : Singleton<PlayerManager>, MonoBehaviour_Event
     /// Base prices per skill kind as {first, second}; GameOver resets itemPrice1 and itemPrice2
     /// from this table.
     /// </summary>
-    public int[,] itemPrice = new int[,] { { 10, 20 }, { 15, 30 }, { 30, 60 }, { 50, 100 } };
+    public int[,] itemPrice = new int[,] { { 10, 20 }, { 20, 30 }, { 30, 60 }, { 50, 100 } };
     public int[] itemPrice1 = new int[] { 10, 20, 30, 50 };
     public int[] itemPrice2 = new int[] { 20, 30, 60, 100 };
 	

@@ -188,10 +188,13 @@ public class PopupParent : MonoBehaviour, MonoBehaviour_Event {
                 break;
             case "ok_상점가기취소":
                 {
-                    Singleton<BallManager>.Instance.gameState = 0;
                     if (conPopup.gameObject.activeInHierarchy)
                     {
                         conPopup.poorPause = false;
+                    }
+                    else
+                    {
+                        Singleton<BallManager>.Instance.gameState = 0;
                     }
                 }
                 break;

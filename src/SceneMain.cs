@@ -349,10 +349,13 @@ public class SceneMain : MonoBehaviour, MonoBehaviour_Event
     private IEnumerator Check_Login()
     {
         // -- 최신정보를 서버로부터 강제로 갱신해버림
-        StartCoroutine(Net_ST.I.QUICK_LOGIN((result) =>
+        bool _login = false;
+        yield return StartCoroutine(Net_ST.I.QUICK_LOGIN((result) =>
         {
+            _login = result.IsSuccess;
             if (result.IsSuccess == false) SetState(UI_STATE.CHECK_JOIN);
         }));
+        if (_login == false) yield break;
 
         //결과는 Load 완료후에...
         StartCoroutine(Net_ST.I.OFF_Load(null, () =>

@@ -89,6 +89,7 @@ public class ScriptPopupRanking : MonoBehaviour, MonoBehaviour_Event
         if (result.IsError != Net_ST.ERROR_BIT.NONE)
         {
             Debug.LogError("네트워크 에러 mList : " + result.m_netType + "[" + result.m_msg_sand + "]");
+            Destroy(m_loading);
             RankCheck();
             yield break;
         }
@@ -119,6 +120,20 @@ public class ScriptPopupRanking : MonoBehaviour, MonoBehaviour_Event
             }
             else
             {
+                //랭킹 보상 메일도 받고 지운다.
+                Net_ST.QueueObj mail = new Net_ST.QueueObj();
+                Net_ST.I.Call_MailGet(this, m_rewardMailId);
+                yield return StartCoroutine(Net_ST.I.Receive_Coroutine(this, mail));
+
+                mail = new Net_ST.QueueObj();
+                Net_ST.I.Call_MailDel(this, m_rewardMailId);
+                yield return StartCoroutine(Net_ST.I.Receive_Coroutine(this, mail));
+
+                if (mail.IsError != Net_ST.ERROR_BIT.NONE)
+                {
+                    Debug.LogError("네트워크 에러 mList : " + mail.m_netType + "[" + mail.m_msg_sand + "]");
+                    break;
+                }
                 try
                 {
                     string load_season_no =  string.Empty;

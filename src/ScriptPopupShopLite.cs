@@ -490,18 +490,8 @@ public class ScriptPopupShopLite : MonoBehaviour, MonoBehaviour_Event {
     /// </summary>
     private void AddStar(int _value)
     {
-        Dictionary<string, string> netdata = new Dictionary<string, string>();
-        netdata.Add("gem", ((int)Net_ST.I.INVEN_GEM + _value).ToString());
-
-        StartCoroutine(Net_ST.I.OFF_Save(netdata, () =>
-        {
-            string _netOutPut = "[SET]";
-            foreach (string key in netdata.Keys)
-            {
-                _netOutPut += "  [" + key + ":" + netdata[key] + "]";
-            }
-            Debug.LogWarning(_netOutPut);
-        }, false));
+        Net_ST.I.Call_PrivateValAdd(this, "gem", _value);
+        Net_ST.I.Call_InvenMoney(this);
     }
 
     /// <summary>

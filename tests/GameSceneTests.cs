@@ -188,6 +188,16 @@ public class GameSceneTests
         Assert.Equal(0, Play.Balls.gameState);
         Play.Shoot();
         Assert.Equal(2, (int)Play.Blocks.stage);
+
+        // an ad's own trip to the background does not pause; a later one does, and more than ten
+        // seconds away shows an interstitial on the way back
+        Play.Tap("Btn_Fast");
+        Player.Background(1);
+        Assert.Equal(0, Play.Balls.gameState);
+        int ads = G.Ads.InterstitialAd.Shown;
+        Player.Background(11);
+        Assert.Equal(4, Play.Balls.gameState);
+        Assert.Equal(ads + 1, G.Ads.InterstitialAd.Shown);
     }
 
     [Fact]
@@ -224,6 +234,12 @@ public class GameSceneTests
         Host.Wait(0.5f);
         Assert.Equal(1, Play.Balls.fastMove);
         Assert.Equal(1f, Time.timeScale);
+        // a press while the double speed runs ends it, with no ad
+        Play.Tap("Btn_Fast");
+        Assert.Equal(2, Play.Balls.fastMove);
+        Play.Tap("Btn_Fast");
+        Assert.Equal(1, Play.Balls.fastMove);
+        Assert.Equal(ads + 2, G.Ads.InterstitialAd.Shown);
     }
 
     [Fact]

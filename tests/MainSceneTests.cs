@@ -11,6 +11,8 @@ public class MainSceneTests
         Play.ToMenu();
         Assert.Null(Play.Popup("PopupPolicy(Clone)"));
         Assert.StartsWith("guest", Net_ST.I.LOADTEXT("LOGIN_UID", ""));
+        // one sign-in try before the guest join and one in the social check after the login
+        Assert.Equal(2, Play.Logs.Count(l => l.Contains("sign-in")));
         Assert.True(STD.I.MAINMENU_POLICY);
         Assert.Equal("1/36", Play.Main.m_CatFishUI.catCount.text);
         Assert.False(Play.Main.m_QuestNotiCheck.notice.activeSelf);
@@ -66,6 +68,10 @@ public class MainSceneTests
         Assert.True(Host.Find("m_group_BGM/Off").activeSelf);
         Host.Wait(0.2f);
         Assert.False(Host.Find("UI/BGM").GetComponent<AudioSource>().isPlaying);
+        Assert.False(Host.Find("UI/MainBG").GetComponent<AudioSource>().isPlaying);
+        Play.Tap("PopupOption(Clone)/Btn_BGM");
+        Assert.True(Host.Find("UI/MainBG").GetComponent<AudioSource>().isPlaying);
+        Play.Tap("PopupOption(Clone)/Btn_BGM");
 
         Play.Tap("PopupOption(Clone)/Btn_Support");
         Assert.StartsWith("mailto:cs@game-support.example?subject=Bug%20report", Player.Urls.Last());

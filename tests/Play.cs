@@ -12,13 +12,14 @@ public static class Play
 {
     public static string Dir;
     public static readonly List<string> Errors = new List<string>();
+    public static readonly List<string> Logs = new List<string>();
 
     /// <summary>Starts the program; a fresh data folder unless it is a restart.</summary>
     public static void Start(bool restart = false)
     {
         if (!restart) Dir = Path.Combine(Path.GetTempPath(), "cat-tests", Guid.NewGuid().ToString("N"));
-        Errors.Clear();
-        Player.LogSink = s => { if (s.StartsWith("[exception]")) Errors.Add(s); };
+        Errors.Clear(); Logs.Clear();
+        Player.LogSink = s => { Logs.Add(s); if (s.StartsWith("[exception]")) Errors.Add(s); };
         Host.Boot(Dir);
         Host.Wait(1f);
     }

@@ -35,6 +35,32 @@ public class RulesTests
         Host.Wait(0.5f);
         Assert.Equal(100, Net_ST.I.INVEN_GEM);
         Assert.Contains("랭킹 보상 | 100 stars", Play.Screen);
+        // the reward mail is taken: the next opening pays nothing
+        Assert.Empty(server.Mails(Uid));
+        Play.Tap("PopupOk/Btn_Ok");
+        Play.Tap("PopupRanking(Clone)/Btn_Close");
+        Play.Tap("Btn_Ranking");
+        Assert.Equal(100, Net_ST.I.INVEN_GEM);
+    }
+
+    [Fact]
+    public void RankingMail_AnUnreadableRewardOrAMailListErrorStillLoadsTheRanking()
+    {
+        Play.ToMenu();
+        var server = Net_ST.I.Server;
+        STD.I.m_myNick = "Nabi";
+        server.SendMail(Uid, GameServer.RankMailTitle, "bad");
+        Play.Tap("Btn_Ranking");
+        Assert.Empty(server.Mails(Uid));
+        Assert.Null(Play.Popup("PopupLoading"));
+        Assert.Equal("Nabi", Play.Popup("PopupRanking(Clone)").GetComponent<ScriptPopupRanking>().m_my_nick.text);
+        Play.Tap("PopupRanking(Clone)/Btn_Close");
+
+        // the server no longer knows the account: the mail list fails
+        Net_ST.I.SAVETEXT("LOGIN_UID", "guest-gone");
+        Play.Tap("Btn_Ranking");
+        Assert.NotNull(Play.Popup("PopupRanking(Clone)"));
+        Assert.Null(Play.Popup("PopupLoading"));
     }
 
     [Fact]
@@ -42,10 +68,13 @@ public class RulesTests
     {
         Play.ToMenu();
         Play.Tap("Btn_Shop");
+        // 30 stars granted on the server meanwhile stay beside the purchase
+        Net_ST.I.Server.Set(Uid, "gem", "30");
         G.Store.NextPurchasePaid = true;
         Play.Tap("PopupShop(Clone)/Btn_Buy_Gem_1");
         Assert.Contains("별 구매 | 성공", Play.Screen);
-        Assert.Equal(550, Net_ST.I.INVEN_GEM);
+        Assert.Equal(580, Net_ST.I.INVEN_GEM);
+        Assert.Equal(580, Net_ST.I.Server.GetInt(Uid, "gem"));
     }
 
     [Fact]
@@ -64,6 +93,25 @@ public class RulesTests
         Assert.Equal(40, player.GetItemPrice(0));
         player.GameOver();
         Assert.Equal(8, player.GetItemPrice(0));
+        Assert.Equal(16, player.GetItemPrice(1));
+    }
+
+    [Fact]
+    public void Ninja_JumpsToAnotherFreeColumnAndStaysWhenTheRowIsFull()
+    {
+        Play.ToGame();
+        Play.EmptyBoard(5);
+        Play.Blocks.CreateNewBlock(7, 3, 2, 5);
+        var ninja = (BlockHolder)Play.Blocks.blockMap[3, 2];
+        Assert.IsType<NinjaBlock>(ninja.coffee);
+        for (int i = 0; i < 30; i++)
+        {
+            ninja.coffee.BeforeWave(0, 1);
+            Assert.NotEqual(0, ninja.waveX);
+        }
+        foreach (int x in new[] { 0, 1, 2, 4, 5, 6 }) Play.Blocks.CreateNewBlock(0, x, 2, 5);
+        ninja.coffee.BeforeWave(0, 1);
+        Assert.Equal(0, ninja.waveX);
     }
 
     [Fact]

@@ -111,11 +111,7 @@ public class GameServer
     public List<Mail> Mails(string uid)
     {
         CloseWeekIfDue();
-        var a = Find(uid);
-        var list = a.mails.ToList();
-        // a rank reward is delivered once: listing it hands it over
-        if (a.mails.RemoveAll(m => m.title == RankMailTitle) > 0) Save();
-        return list;
+        return Find(uid).mails.ToList();
     }
     public Mail TakeMail(string uid, string id, bool delete)
     {

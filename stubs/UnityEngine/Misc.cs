@@ -29,6 +29,7 @@ namespace UnityEngine
             unscaledDeltaTime = dt; deltaTime = dt * timeScale;
             time += deltaTime; realtimeSinceStartup += dt; frameCount++;
         }
+        internal static void Away(float s) { realtimeSinceStartup += s; }
         internal static void Reset() { timeScale = 1; deltaTime = 0; time = 0; realtimeSinceStartup = 0; frameCount = 0; }
     }
 

@@ -203,6 +203,16 @@ namespace UnityEngine
             if (pendingScene != null) LoadSceneNow(pendingScene);
         }
 
+        /// <summary>The app goes to the background for the given real seconds, with no frames, and
+        /// comes back: OnApplicationFocus and OnApplicationPause as a phone sends them.</summary>
+        public static void Background(float seconds)
+        {
+            void send(string name, bool value) { foreach (var m in SceneObjects().SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList()) Messages.Send(m, name, value); }
+            send("OnApplicationFocus", false); send("OnApplicationPause", true);
+            Time.Away(seconds);
+            send("OnApplicationPause", false); send("OnApplicationFocus", true);
+        }
+
         /// <summary>Runs frames for the given unscaled seconds.</summary>
         public static void Run(float seconds)
         {
