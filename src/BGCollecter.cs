@@ -37,6 +37,8 @@ public class BGCollecter : MonoBehaviour
 		// height/1280. For example, 1440 gives 1.125 and an orthographic size of 5.625.
 		if(screenWidget.width == 720 && bgscale != screenWidget.height / 1280f)
 		{
+			// The paper's scale is taken back from the previous factor before the new one is applied.
+			float before = bgscale == 0 ? 1 : bgscale;
 			if(screenWidget.width == 720 && screenWidget.height > 1280)
 			{
 				bgscale = screenWidget.height / 1280f;
@@ -75,7 +77,6 @@ public class BGCollecter : MonoBehaviour
 		{
 			m_target.Stop();
 		}
-		m_target.enabled = m_beforState;
 
 	}
 

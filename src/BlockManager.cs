@@ -81,7 +81,11 @@ public class BlockManager : Singleton<BlockManager>
 		if (bellCont == null)
 			bellCont = new List<BellDisableer>();
 		else
+		{
+			for (int i = 0; i < bellCont.Count; i++)
+				Destroy(bellCont[i].gameObject);
 			bellCont.Clear();
+		}
 
 		// The fish sprites are loaded from Resources only once per component lifetime, so repeated
 		// starts reuse the same table.

@@ -63,7 +63,7 @@ public class CatFootPrinter : MonoBehaviour
 
 				if(check)
 					break;
-				else if(count == 9)
+				else if(count == 9 + footList.Count)
 				{
 					obj.gameObject.SetActive(false);
 				}

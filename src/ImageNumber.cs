@@ -67,9 +67,9 @@ public class ImageNumber : MonoBehaviour
 
 	public void SetSort(int _sort)
 	{
+		sort = _sort;
 		if (imgFonts == null)
 			return;
-		sort = _sort;
 		
 		for(int i = 0; i < imgFonts.Count; i++)
 		{

@@ -794,6 +794,7 @@ public class SceneMain : MonoBehaviour, MonoBehaviour_Event
         GameObject _loading = STM.I.PopupLoading(base.transform);
         if (Application.platform == RuntimePlatform.WindowsEditor)
         {
+            UnityEngine.Object.Destroy(_loading);
             StartCoroutine(Dec_Heart2_AD());
             return;
         }

@@ -392,7 +392,7 @@ public class ScriptPopupRanking : MonoBehaviour, MonoBehaviour_Event
                 else
                 {
                     n++;
-                    if (m_listReward.Count <= n ) _icon.gameObject.SetActive(false);
+                    if (m_listReward.Count <= n ) { _icon.gameObject.SetActive(false); break; }
                     reward = m_listReward[n];
                 }
             }

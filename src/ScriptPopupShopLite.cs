@@ -562,7 +562,7 @@ public class ScriptPopupShopLite : MonoBehaviour, MonoBehaviour_Event {
 
                 texture.mainTexture = www.texture;
                 m_tableRepaint = true;
-                Net_ST.I.eventImage.Add(url, www.texture);
+                Net_ST.I.eventImage[url] = www.texture;
             }
 
             yield return new WaitForEndOfFrame();

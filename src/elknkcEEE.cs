@@ -23,6 +23,7 @@ public class elknkcEEE : MonoBehaviour {
 	
 	void OnDisable()
 	{
-		m_target.enabled = false;
+		if(m_target != null)
+			m_target.enabled = false;
 	}
 }
