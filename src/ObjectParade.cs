@@ -42,7 +42,7 @@ public class ObjectParade : MonoBehaviour {
 		{
 			pool[i].SetActive(true);
 			pool[i].transform.localPosition
-				= new Vector3(0, 0.1f * i);
+				= new Vector3(0, startPoint + 0.1f * i);
 			pool[i].GetComponent<SpriteRenderer>().color = Color.white;
 
 			if(i >= goal * 10 - dotGap)
