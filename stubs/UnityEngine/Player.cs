@@ -97,6 +97,9 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>The scripts on the loaded scenes' objects, as they stand now.</summary>
+        static List<MonoBehaviour> Scripts() { return SceneObjects().SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList(); }
+
         internal static List<Behaviour> BehavioursUnder(GameObject g)
         {
             var list = new List<Behaviour>();
@@ -185,7 +188,7 @@ namespace UnityEngine
         public static void Step(float dt = -1)
         {
             Time.Advance(dt < 0 ? FrameStep : dt);
-            var all = SceneObjects().SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList();
+            var all = Scripts();
             foreach (var m in all)
                 if (!m.started && m.isActiveAndEnabled) { m.started = true; Messages.Send(m, "Start"); }
             foreach (var m in all)
@@ -207,7 +210,7 @@ namespace UnityEngine
         /// comes back: OnApplicationFocus and OnApplicationPause as a phone sends them.</summary>
         public static void Background(float seconds)
         {
-            void send(string name, bool value) { foreach (var m in SceneObjects().SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList()) Messages.Send(m, name, value); }
+            void send(string name, bool value) { foreach (var m in Scripts()) Messages.Send(m, name, value); }
             send("OnApplicationFocus", false); send("OnApplicationPause", true);
             Time.Away(seconds);
             send("OnApplicationPause", false); send("OnApplicationFocus", true);
