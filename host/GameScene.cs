@@ -44,7 +44,7 @@ public static class GameScene
             var a = Kit.Node("Adder").AddComponent<BallAdder>();
             Circle(a.gameObject, 0.3f, true);
             a.gameObject.AddComponent<UIPlaySound>();
-            a.gameObject.AddComponent<elknkcEEE>();
+            a.gameObject.AddComponent<UIPlaySoundOption>();
             a.effectSample = Player.Prefab(() => { var e = Kit.Node("AdderEffect"); e.AddComponent<AdderEffect>(); return e; });
             Kit.Fill(a);
             return a.gameObject;
@@ -238,7 +238,7 @@ public static class GameScene
             var go = Kit.Node(name);
             Circle(go, 0.3f, true);
             go.AddComponent<UIPlaySound>();
-            go.AddComponent<elknkcEEE>();
+            go.AddComponent<UIPlaySoundOption>();
             var item = go.AddComponent<T>();
             if (item is BeamItem beam) beam.kind = beamKind;
             return go;

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class elknkcEEE : MonoBehaviour {
+public class UIPlaySoundOption : MonoBehaviour {
 	private UIPlaySound m_target;
 	
 	private bool m_beforeState = true;
