@@ -52,7 +52,7 @@ public class ArrowLiner : MonoBehaviour {
 		// The cap is created once and reused after that. Its scale follows g_BallScale / 128.
 		if(cap == null)
 		{
-			GameObject obj = (GameObject)Instantiate(CapSample);
+			GameObject obj = Instantiate(CapSample);
 			obj.transform.parent = transform;
 			obj.transform.localPosition 
 				= new Vector3(0,goal);
@@ -182,7 +182,7 @@ public class ArrowLiner : MonoBehaviour {
 	/// </summary>
 	void TempBallCreate(Transform parent)
 	{
-		GameObject obj = (GameObject)Instantiate(BallSample);
+		GameObject obj = Instantiate(BallSample);
 		
 		// Ball 샘플은 회전 정보를 가진 루트를 갖는다 
 		// 그래서 그냥 붙이면 크기에 문제가 생김

@@ -255,7 +255,7 @@ public class BallManager : Singleton<BallManager>
 
 	Broker SpawnBall(GameObject _sample, Vector3 _localPos, Vector2 _velocity)
 	{
-		GameObject obj = Instantiate(_sample) as GameObject;
+		GameObject obj = Instantiate(_sample);
 		obj.transform.parent = ballParent;
 		obj.transform.localPosition = _localPos;
 		obj.transform.localScale = _sample.transform.localScale;

@@ -82,10 +82,10 @@ public class Block : MonoBehaviour
 
         // The maxGlood check avoids dividing by zero. spriteBright is the fraction of hit points
         // left.
-        if (holder.maxGlood != 0 && (float)holder.Glood / (float)holder.maxGlood != spriteBright)
+        if (holder.maxGlood != 0 && (float)holder.Glood / holder.maxGlood != spriteBright)
         {
 
-            spriteBright = (float)holder.Glood / (float)holder.maxGlood;
+            spriteBright = (float)holder.Glood / holder.maxGlood;
         }
 
         if (spriteBright < 1)

@@ -168,7 +168,7 @@ public class BlockManager : Singleton<BlockManager>
 
 		if (!tMadeNew)
 		{
-			tCreateHolder = Instantiate(adderSample) as GameObject;
+			tCreateHolder = Instantiate(adderSample);
 			tCreateHolder.transform.parent = blockParent;
 			tCreateHolder.transform.localScale = new Vector3(100f, 100f);
 			tCreateHolder.transform.localPosition = new Vector3(GlobalDefines.g_BlockStartX + _xPoint * GlobalDefines.g_BlockTermX, GlobalDefines.g_BlockStartY + _yPoint * GlobalDefines.g_BlockTermY);
@@ -214,7 +214,7 @@ public class BlockManager : Singleton<BlockManager>
 
 		if (!tMadeNew)
 		{
-			tCreateHolder = Instantiate(holderSample) as GameObject;
+			tCreateHolder = Instantiate(holderSample);
 			tCreateHolder.transform.parent = blockParent;
 			tCreateHolder.transform.localScale = new Vector3(GlobalDefines.g_BlockScaleX, GlobalDefines.g_BlockScaleY);
 			tCreateHolder.transform.localPosition = new Vector3(GlobalDefines.g_BlockStartX + _xPoint * GlobalDefines.g_BlockTermX, GlobalDefines.g_BlockStartY + _yPoint * GlobalDefines.g_BlockTermY);
@@ -277,7 +277,7 @@ public class BlockManager : Singleton<BlockManager>
 			{
 				Singleton<PlayerManager>.Instance.bestBreak = true;
 				//show flag effect
-				GameObject tEffect = Instantiate (nuRecordEffect) as GameObject;
+				GameObject tEffect = Instantiate (nuRecordEffect);
 				tEffect.transform.parent = blockParent;
 				tEffect.transform.localScale = new Vector3(0.0f, 0.0f);
 				tEffect.transform.localPosition = new Vector3(0.0f, 0.0f);
@@ -770,7 +770,7 @@ public class BlockManager : Singleton<BlockManager>
 	public void MakeNewBoom(BlockHolder _knight)
 	{
 		GameObject	mainHolder = null;
-		mainHolder = Instantiate(boomSample) as GameObject;
+		mainHolder = Instantiate(boomSample);
 		
 		mainHolder.transform.parent = blockParent;
 		mainHolder.transform.localScale = Vector3.one;
@@ -782,7 +782,7 @@ public class BlockManager : Singleton<BlockManager>
 	public void MakeNewBoom(Block _knight)
 	{
 		GameObject	mainHolder = null;
-		mainHolder = Instantiate(boomSample) as GameObject;
+		mainHolder = Instantiate(boomSample);
 		
 		mainHolder.transform.parent = blockParent;
 		mainHolder.transform.localScale = Vector3.one;
@@ -794,7 +794,7 @@ public class BlockManager : Singleton<BlockManager>
 	public void MakeNewBoom(int _xPoint, int _yPoint)
 	{
 		GameObject	mainHolder = null;
-		mainHolder = Instantiate(boomSample) as GameObject;
+		mainHolder = Instantiate(boomSample);
 
 		mainHolder.transform.parent = blockParent;
 		mainHolder.transform.localScale = Vector3.one;
@@ -1075,7 +1075,7 @@ public class BlockManager : Singleton<BlockManager>
 
 		rewarded = true;
 
-		GameObject	tEffect = Instantiate(clearEffect) as GameObject;
+		GameObject	tEffect = Instantiate(clearEffect);
 
 		tEffect.transform.parent = blockParent;
 		tEffect.transform.localScale = new Vector3(0.0f, 0.0f);
@@ -1165,7 +1165,7 @@ public class BlockManager : Singleton<BlockManager>
 	// Effection //
 	public void CreateBeamX(int _point)
 	{
-		GameObject tBeam = Instantiate(beamSample) as GameObject;
+		GameObject tBeam = Instantiate(beamSample);
 		tBeam.transform.parent = blockParent;
 		// The y scale of 0 lets the beam prefab grow from a flat line. Its width is set to 720.
 		tBeam.transform.localScale = new Vector3(720f, 0f);
@@ -1174,7 +1174,7 @@ public class BlockManager : Singleton<BlockManager>
 	}
 	public void CreateBeamY(int _point)
 	{
-		GameObject tBeam = Instantiate(beamSample) as GameObject;
+		GameObject tBeam = Instantiate(beamSample);
 		tBeam.transform.parent = blockParent;
 		tBeam.transform.localScale = new Vector3(926f, 0f);
 		tBeam.transform.localEulerAngles = new Vector3(0f, 0f, 90f);
@@ -1183,7 +1183,7 @@ public class BlockManager : Singleton<BlockManager>
 	}
 	public void CreateStarEffect(int _xPoint , int _yPoint)
 	{
-		GameObject tBeam = Instantiate(beamSample) as GameObject;
+		GameObject tBeam = Instantiate(beamSample);
 		tBeam.transform.parent = blockParent;
 		tBeam.transform.localScale = new Vector3(926f, 0f);
 		tBeam.transform.localEulerAngles = new Vector3(0f, 0f, 90f);
@@ -1228,7 +1228,7 @@ public class BlockManager : Singleton<BlockManager>
 			if (blockCont[i].gameObject.activeInHierarchy)
 			{
 				tGlood[blockCont[i].mapX, blockCont[i].mapY] = blockCont[i].Glood;
-				tKind[blockCont[i].mapX, blockCont[i].mapY] = (int)blockCont[i].kind + 1;
+				tKind[blockCont[i].mapX, blockCont[i].mapY] = blockCont[i].kind + 1;
 			}
 		}
 
@@ -1248,7 +1248,7 @@ public class BlockManager : Singleton<BlockManager>
 				if (tGlood[Singleton<FieldItemManager>.Instance.itemCont[i].mapX, Singleton<FieldItemManager>.Instance.itemCont[i].mapY] == 0)
 				{
 					tGlood[Singleton<FieldItemManager>.Instance.itemCont[i].mapX, Singleton<FieldItemManager>.Instance.itemCont[i].mapY] = 1;
-					tKind[Singleton<FieldItemManager>.Instance.itemCont[i].mapX, Singleton<FieldItemManager>.Instance.itemCont[i].mapY] = -(int)Singleton<FieldItemManager>.Instance.itemCont[i].kind;
+					tKind[Singleton<FieldItemManager>.Instance.itemCont[i].mapX, Singleton<FieldItemManager>.Instance.itemCont[i].mapY] = -Singleton<FieldItemManager>.Instance.itemCont[i].kind;
 				}
 		}
 		
@@ -1371,7 +1371,7 @@ public class BlockManager : Singleton<BlockManager>
 			// stopTimer under 7 is stopped and reused.
 			if (bellCont.Count < 10)
 			{
-				tCreateHolder = Instantiate(bellSample) as GameObject;
+				tCreateHolder = Instantiate(bellSample);
 				tCreateHolder.transform.parent = blockParent;
 				tCreateHolder.transform.localScale = Vector3.one;
 				tCreateHolder.transform.localPosition = Vector3.zero;
@@ -1434,7 +1434,7 @@ public class BlockManager : Singleton<BlockManager>
 		{
 			if (bellCont.Count < 10)
 			{
-				tCreateHolder = Instantiate(bellSample) as GameObject;
+				tCreateHolder = Instantiate(bellSample);
 				tCreateHolder.transform.parent = blockParent;
 				tCreateHolder.transform.localScale = Vector3.one;
 				tCreateHolder.transform.localPosition = Vector3.zero;

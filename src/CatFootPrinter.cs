@@ -28,7 +28,7 @@ public class CatFootPrinter : MonoBehaviour
 		GameObject obj = null;
 		UISprite sprite = null;
 		// Rect centred on the background: a 400 by 300 sprite gives xMin -200, yMin -150.
-		Rect spriteRect = new Rect((float)(-bgSprite.width / 2), (float)(-bgSprite.height / 2), (float)bgSprite.width, (float)bgSprite.height);
+		Rect spriteRect = new Rect(-bgSprite.width / 2, -bgSprite.height / 2, bgSprite.width, bgSprite.height);
 		for (int i = 0; i < footCount; ++i)
 		{
 			obj = GameObject.Instantiate(footSample.gameObject);

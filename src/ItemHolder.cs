@@ -91,7 +91,7 @@ public class ItemHolder : MapHolder {
 
 		transform.localEulerAngles = Vector3.zero;
 		 
-		GameObject obj = (GameObject) 
+		GameObject obj =
 			Instantiate(Singleton<FieldItemManager>.Instance.Samples[_kind]);
 	
 		obj.transform.parent = transform;

@@ -61,7 +61,7 @@ public class ObjectParade : MonoBehaviour {
 		{
 			for(; i < goal * 10 - dotGap; i++)
 			{
-				obj = (GameObject)Instantiate(Sample);
+				obj = Instantiate(Sample);
 				obj.transform.parent = transform;
 				obj.transform.localPosition 
 					= new Vector3(0, startPoint + 0.1f * i);

@@ -295,7 +295,7 @@ public class PopupParent : MonoBehaviour, MonoBehaviour_Event {
     /// </summary>
     private GameObject Make_Popup(GameObject _Prefab)
     {
-        GameObject _go = Instantiate(_Prefab) as GameObject;
+        GameObject _go = Instantiate(_Prefab);
 
         _go.SetActive(true);
 

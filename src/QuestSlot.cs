@@ -37,7 +37,7 @@ public class QuestSlot : MonoBehaviour {
 		// Progress is clamped to the quest cost, so the count never shows more than the cost and
 		// the bar never goes past full.
 		ownDoing.text = Mathf.Clamp(Singleton<QuestManager>.Instance.userdata.act_count[_data.type], 0, _data.cost) + "/" + _data.cost;
-		ownProg.value = (float)Mathf.Clamp(Singleton<QuestManager>.Instance.userdata.act_count[_data.type], 0, _data.cost) / (float)_data.cost;
+		ownProg.value = (float)Mathf.Clamp(Singleton<QuestManager>.Instance.userdata.act_count[_data.type], 0, _data.cost) / _data.cost;
 
 
 		// clear_state 1 marks a reward ready to claim; 2 marks it claimed, which shows the footer

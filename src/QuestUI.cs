@@ -16,7 +16,7 @@ public class QuestUI : MonoBehaviour
 		slotSample.gameObject.SetActive(false);
 		for (int i = 0; i < Singleton<QuestManager>.Instance.data.Length; i++)
 		{
-			GameObject obj = Instantiate(slotSample.gameObject) as GameObject;
+			GameObject obj = Instantiate(slotSample.gameObject);
 			obj.transform.parent = table.transform;
 			obj.transform.localScale = Vector3.one;
 			obj.name = "Quest_" + i;

@@ -401,7 +401,7 @@ public class ScriptPopupOption : MonoBehaviour, MonoBehaviour_Event
 
     GameObject Make_Popup(GameObject _Prefab)
     {
-        GameObject _Pop = Instantiate(_Prefab) as GameObject;
+        GameObject _Pop = Instantiate(_Prefab);
         _Pop.SetActive(true);
         _Pop.transform.parent = transform;
         _Pop.transform.localScale = transform.localScale;

@@ -197,7 +197,7 @@ public class ScriptPopupShopLite : MonoBehaviour, MonoBehaviour_Event {
                     switch (_result)
                     {
                         case "ok":
-                            STM.I.FlyItem(this, m_Buy_Target.transform.position, m_Fly_item_target, ((object)m_dic_Items[m_Buy_Target]["uid"]).ToString());
+                            STM.I.FlyItem(this, m_Buy_Target.transform.position, m_Fly_item_target, m_dic_Items[m_Buy_Target]["uid"].ToString());
                             SetLayout();
                             break;
                         default:
@@ -291,13 +291,13 @@ public class ScriptPopupShopLite : MonoBehaviour, MonoBehaviour_Event {
                 #region ■■■■■ 아이템 UI 배치 ■■■■■
                 if (templeteList.Contains(STM.I.Table_Text("item", 1, row_num)))
                 {
-                    go = GameObject.Instantiate(m_RowBase_item) as GameObject;
+                    go = GameObject.Instantiate(m_RowBase_item);
                     go.transform.parent = m_shop_0_item_table.transform;
                     go.transform.localScale = m_shop_0_item_table.transform.localScale;
                 }
                 else
                 {
-                    go = GameObject.Instantiate(m_RowBase_item) as GameObject;
+                    go = GameObject.Instantiate(m_RowBase_item);
                     go.transform.parent = m_shop_0_item_table.transform;
                     go.transform.localScale = m_shop_0_item_table.transform.localScale;
                 }
@@ -524,7 +524,7 @@ public class ScriptPopupShopLite : MonoBehaviour, MonoBehaviour_Event {
         {
             return;
         }
-        GameObject _sd = GameObject.Instantiate(m_ShopDetail_Pakage) as GameObject;
+        GameObject _sd = GameObject.Instantiate(m_ShopDetail_Pakage);
         _sd.SetActive(true);
         _sd.transform.parent = this.transform;
         _sd.transform.localScale = this.transform.localScale;

@@ -73,7 +73,7 @@ public class StarItem : FieldItem {
 		}
 
 		Singleton<BlockManager>.Instance.BlockMapRemove(
-			holder as MapHolder);
+			holder);
 		
 		holder.gameObject.SetActive(false);
 		
