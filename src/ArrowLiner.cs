@@ -142,8 +142,8 @@ public class ArrowLiner : MonoBehaviour {
 				rotation = -Vector3.Angle(surf_normal, Vector3.up);
 				m = Quaternion.Euler(0,0,rotation);
 				
-				Vector3 tempabc = m * direct_step2;
-				if(tempabc.x < 0)//뒤집힘 판단
+				Vector3 rotated = m * direct_step2;
+				if(rotated.x < 0)//뒤집힘 판단
 				{
 					reverse_bool = true;
 				}
@@ -153,8 +153,8 @@ public class ArrowLiner : MonoBehaviour {
 				rotation = Vector3.Angle(surf_normal, Vector3.up);
 				
 				m = Quaternion.Euler(0,0,rotation);
-				Vector3 tempabc = m * direct_step2;
-				if(tempabc.x < 0)//뒤집힘 판단
+				Vector3 rotated = m * direct_step2;
+				if(rotated.x < 0)//뒤집힘 판단
 				{
 					reverse_bool = true;
 				}

@@ -4,12 +4,12 @@ using System.Collections;
 /// <summary>
 /// Places one block on the map and drives it: owns the hit points, the on-screen counter that
 /// counts toward them, and the row slide each wave. The look and behaviour come from the child
-/// Block held in coffee.
+/// Block it holds.
 /// </summary>
 public class BlockHolder : MapHolder
 {
 	[System.NonSerialized]
-	public Block coffee;
+	public Block block;
 	[System.NonSerialized]
 	public int id;
 
@@ -30,8 +30,8 @@ public class BlockHolder : MapHolder
 				showGlood = glood;
 				gloodLabel.SetNumber(showGlood, imBoss);
 			}
-			if (coffee != null)
-				coffee.InitGloodColor();
+			if (block != null)
+				block.InitGloodColor();
 		}
 	}
 	public int maxGlood;
@@ -76,7 +76,7 @@ public class BlockHolder : MapHolder
 
 	protected override void BeforeWave (int _mapX, int _mapY)
 	{
-		coffee.BeforeWave(_mapX, _mapY);
+		block.BeforeWave(_mapX, _mapY);
 	}
 
 	protected override void OverTrigger ()
@@ -140,15 +140,15 @@ public class BlockHolder : MapHolder
 		transform.localPosition = goal;
 		moving = false;
 		// AfterWave runs only once the holder has reached its new cell and moving is cleared.
-		coffee.AfterWave();
+		block.AfterWave();
  	}
 
 	public void Init(int _kind, int _mapX, int _mapY, int _glood)
 	{	
 		if (fakeHolder)
 			return;
-		if (coffee != null)
-			Destroy(coffee.gameObject);
+		if (block != null)
+			Destroy(block.gameObject);
 
 		GameObject kind = null;
 		// Kinds 2 to 5 share sample 1, kinds 14 and up share sample 8, and kinds 6 to 13 map to
@@ -182,14 +182,14 @@ public class BlockHolder : MapHolder
 		gloodLabel.transform.localPosition = new Vector3(0,0.5f);
 		SetGloodLabelSort(50);
 
-		coffee = kind.GetComponent<Block>();
+		block = kind.GetComponent<Block>();
 		this.maxGlood = _glood;
-		// The backing field is set directly so the setter does not fire before coffee.Init has
+		// The backing field is set directly so the setter does not fire before block.Init has
 		// run.
 		this.glood = _glood;
 		
 		waveMoved = false;
-		coffee.Init(this);
+		block.Init(this);
 		Singleton<BlockManager>.Instance.blockMap[mapX,mapY] = this;
 		
 		if (gloodLabel != null)
@@ -197,8 +197,8 @@ public class BlockHolder : MapHolder
 			showGlood = _glood;
 			gloodLabel.SetNumber(showGlood, imBoss);
 		}
-		if (coffee != null)
-			coffee.InitGloodColor();
+		if (block != null)
+			block.InitGloodColor();
 	}
 
 	/// <summary>
@@ -207,7 +207,7 @@ public class BlockHolder : MapHolder
 	/// </summary>
 	public void SubInit(BlockHolder _boss)
 	{
-		coffee = GetComponentInChildren<Block>();
+		block = GetComponentInChildren<Block>();
 		if (gloodLabel != null)
 		{
 			gloodLabel.SetSort(gloodLabelsort);
@@ -215,7 +215,7 @@ public class BlockHolder : MapHolder
 
 		isSub = true;
 		boss = _boss;
-		coffee.Init(this);
+		block.Init(this);
 	}
 
 	public bool imBoss = false;

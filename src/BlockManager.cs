@@ -767,7 +767,7 @@ public class BlockManager : Singleton<BlockManager>
 		}
 	}
 
-	public void MakeNewBoom(BlockHolder _knight)
+	public void MakeNewBoom(BlockHolder _holder)
 	{
 		GameObject	mainHolder = null;
 		mainHolder = Instantiate(boomSample);
@@ -775,11 +775,11 @@ public class BlockManager : Singleton<BlockManager>
 		mainHolder.transform.parent = blockParent;
 		mainHolder.transform.localScale = Vector3.one;
 		// The z offset of -1 places the effect in front of the block it marks.
-		mainHolder.transform.localPosition = _knight.transform.localPosition - new Vector3(0, 0, 1);
+		mainHolder.transform.localPosition = _holder.transform.localPosition - new Vector3(0, 0, 1);
 		mainHolder.name = "Boom_" + adderCont.Count;
 	}
 	
-	public void MakeNewBoom(Block _knight)
+	public void MakeNewBoom(Block _block)
 	{
 		GameObject	mainHolder = null;
 		mainHolder = Instantiate(boomSample);
@@ -787,7 +787,7 @@ public class BlockManager : Singleton<BlockManager>
 		mainHolder.transform.parent = blockParent;
 		mainHolder.transform.localScale = Vector3.one;
 		// A Block sits under its holder, so the parent's position is used.
-		mainHolder.transform.localPosition = _knight.transform.parent.localPosition - new Vector3(0, 0, 1);
+		mainHolder.transform.localPosition = _block.transform.parent.localPosition - new Vector3(0, 0, 1);
 		mainHolder.name = "Boom_" + adderCont.Count;
 	}
 
@@ -902,7 +902,7 @@ public class BlockManager : Singleton<BlockManager>
 			{
 				BlockHolder	tRescuer = tHolder.GetComponent<BlockHolder>();
 				if (tRescuer != null)
-					tRescuer.coffee.CollapseSelf();
+					tRescuer.block.CollapseSelf();
 			}
 		}
 
@@ -944,7 +944,7 @@ public class BlockManager : Singleton<BlockManager>
 					BlockHolder	th = blockMap[i, _yPoint].GetComponent<BlockHolder>();
 					// Damage is power × (1 + event_power level). For example, power 2 at level 3
 					// gives 8.
-					th.coffee.CollapseSelf(_power + Singleton<PlayerManager>.Instance.UpgradeLevel[(int)E_Upgrade.event_power] * _power);
+					th.block.CollapseSelf(_power + Singleton<PlayerManager>.Instance.UpgradeLevel[(int)E_Upgrade.event_power] * _power);
 				}
 			}
 			CreateBeamX(_yPoint);
@@ -956,7 +956,7 @@ public class BlockManager : Singleton<BlockManager>
 					&& blockMap[_xPoint, i].gameObject.activeInHierarchy)
 				{
 					BlockHolder	th = blockMap[_xPoint, i].GetComponent<BlockHolder>();
-					th.coffee.CollapseSelf(_power + Singleton<PlayerManager>.Instance.UpgradeLevel[(int)E_Upgrade.event_power] * _power);
+					th.block.CollapseSelf(_power + Singleton<PlayerManager>.Instance.UpgradeLevel[(int)E_Upgrade.event_power] * _power);
 				}
 			}
 			CreateBeamY(_xPoint);
@@ -969,7 +969,7 @@ public class BlockManager : Singleton<BlockManager>
 					&& blockMap[i, _yPoint].gameObject.activeInHierarchy)
 				{
 					BlockHolder	th = blockMap[i, _yPoint].GetComponent<BlockHolder>();
-					th.coffee.CollapseSelf(_power + Singleton<PlayerManager>.Instance.UpgradeLevel[(int)E_Upgrade.event_power] * _power);
+					th.block.CollapseSelf(_power + Singleton<PlayerManager>.Instance.UpgradeLevel[(int)E_Upgrade.event_power] * _power);
 				}
 			}
 			
@@ -979,7 +979,7 @@ public class BlockManager : Singleton<BlockManager>
 					&& blockMap[_xPoint, i].gameObject.activeInHierarchy)
 				{
 					BlockHolder	th = blockMap[_xPoint, i].GetComponent<BlockHolder>();
-					th.coffee.CollapseSelf(_power + Singleton<PlayerManager>.Instance.UpgradeLevel[(int)E_Upgrade.event_power] * _power);
+					th.block.CollapseSelf(_power + Singleton<PlayerManager>.Instance.UpgradeLevel[(int)E_Upgrade.event_power] * _power);
 				}
 			}
 			CreateBeamX(_yPoint);
@@ -1023,11 +1023,11 @@ public class BlockManager : Singleton<BlockManager>
 			// The lowest block is taken out first. Then _count - 1 random others are broken, each
 			// removed from the list so it is not picked twice.
 			tbl.Remove(tb);
-			tb.coffee.CollapseSelf();
+			tb.block.CollapseSelf();
 			for (int i = 0; i < _count - 1; i++)
 			{
 				int tRand = Random.Range(0, tbl.Count);
-				tbl[tRand].coffee.CollapseSelf();
+				tbl[tRand].block.CollapseSelf();
 				tbl.RemoveAt(tRand);
 			}
 		}
@@ -1041,7 +1041,7 @@ public class BlockManager : Singleton<BlockManager>
 				tbl.Add(blockCont[i]);
 		
 		for (int i = 0; i < tbl.Count; i++)
-			tbl[i].coffee.CollapseSelf();
+			tbl[i].block.CollapseSelf();
 
 		// The state is set to OVER (the turn change) at once, so input waits during the 1 second respawn below.
 		Singleton<BallManager>.Instance.gameState = (int)GlobalDefines.g_GameState.OVER;
@@ -1096,7 +1096,7 @@ public class BlockManager : Singleton<BlockManager>
 			{
 				if (_start <= blockCont[i].mapY && blockCont[i].mapY <= _end)
 				{
-					blockCont[i].coffee.CollapseSelf();
+					blockCont[i].block.CollapseSelf();
 				}
 			}
 		}

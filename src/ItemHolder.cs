@@ -4,7 +4,7 @@ using System.Collections;
 public class ItemHolder : MapHolder {
 	[System.NonSerialized]
 	// 독립적으로 움직일 수 있도록 필드아이템을 참조한다
-	public FieldItem coffee;
+	public FieldItem item;
 
 	[System.NonSerialized]
 	// 아이템만의 id 값이 필요함 (개별적으로 빔을 쏘기 위해 필요)
@@ -86,8 +86,8 @@ public class ItemHolder : MapHolder {
 	{	
 		// Reinitialising replaces the previous item instance. _kind must index Samples. The holder
 		// registers itself in blockMap at the new cell.
-		if (coffee != null) 
-			Destroy(coffee.gameObject);
+		if (item != null) 
+			Destroy(item.gameObject);
 
 		transform.localEulerAngles = Vector3.zero;
 		 
@@ -101,9 +101,9 @@ public class ItemHolder : MapHolder {
 		
 		
 		obj.name = "Item_" + id;
-		coffee = obj.GetComponent<FieldItem>();
+		item = obj.GetComponent<FieldItem>();
 		
-		coffee.holder = this;
+		item.holder = this;
 		this.mapX = _mapX;
 		this.mapY = _mapY;
 		

@@ -156,7 +156,7 @@ public class MetalBlock : BigBlock
             {
                 BlockHolder h = target.GetComponent<BlockHolder>();
                 holder.AddGlood(h.Glood);
-                h.coffee.CollapseSelf();
+                h.block.CollapseSelf();
             }
         }
         if (leftmove)
@@ -170,7 +170,7 @@ public class MetalBlock : BigBlock
             {
                 BlockHolder h = target.GetComponent<BlockHolder>();
                 holder.AddGlood(h.Glood);
-                h.coffee.CollapseSelf();
+                h.block.CollapseSelf();
             }
         }
         else
@@ -184,7 +184,7 @@ public class MetalBlock : BigBlock
             {
                 BlockHolder h = target.GetComponent<BlockHolder>();
                 holder.AddGlood(h.Glood);
-                h.coffee.CollapseSelf();
+                h.block.CollapseSelf();
             }
         }
     }

@@ -3,7 +3,7 @@ using UnityEngine;
 public class QuestNotiCheck : MonoBehaviour {
 	public GameObject notice;
 	private bool inited;
-	private bool bingbong;
+	private bool noticeState;
 	// Use this for initialization
 	void Start () {
 	
@@ -15,7 +15,7 @@ public class QuestNotiCheck : MonoBehaviour {
 		// quest notice state changes.
 		if(inited)
 		{
-			if(bingbong != Singleton<QuestManager>.Instance.QuestNotiCheck())
+			if(noticeState != Singleton<QuestManager>.Instance.QuestNotiCheck())
 			{
 				Init();
 			}
@@ -25,8 +25,8 @@ public class QuestNotiCheck : MonoBehaviour {
 	public void Init()
 	{
 		inited = true;
-		bingbong = Singleton<QuestManager>.Instance.QuestNotiCheck();
-		if(bingbong)
+		noticeState = Singleton<QuestManager>.Instance.QuestNotiCheck();
+		if(noticeState)
 		{
 			notice.gameObject.SetActive(true);
 		}else{

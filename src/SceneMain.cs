@@ -985,8 +985,8 @@ public class SceneMain : MonoBehaviour, MonoBehaviour_Event
     {
         //테스트메세지
         Dictionary<string, string> _data = new Dictionary<string, string>();
-        _data.Add("gem", (++ss).ToString());
-        _data.Add("gold", ss.ToString());
+        _data.Add("gem", (++testCount).ToString());
+        _data.Add("gold", testCount.ToString());
         StartCoroutine(Net_ST.I.OFF_Save(_data, () =>
         {
             string _str = "[SET]";
@@ -997,7 +997,7 @@ public class SceneMain : MonoBehaviour, MonoBehaviour_Event
             Debug.LogWarning(_str);
         }, false));
     }
-    int ss = 1;
+    int testCount = 1;
     public void Show_BigBanner_reset()
     {
         Net_ST.I.SAVETEXT("BIG_BANNER_OFFTIME", string.Empty);

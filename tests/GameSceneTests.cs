@@ -118,7 +118,7 @@ public class GameSceneTests
         {
             Play.Blocks.BreakBlockAll();
             Host.Wait(1.2f);
-            foreach (var b in Play.Blocks.blockCont.Where(b => b.gameObject.activeSelf)) kinds.Add(b.coffee.GetType().Name);
+            foreach (var b in Play.Blocks.blockCont.Where(b => b.gameObject.activeSelf)) kinds.Add(b.block.GetType().Name);
         }
         Assert.Empty(Play.Errors);
         Assert.Equal(28, (int)Play.Blocks.stage);
@@ -128,10 +128,10 @@ public class GameSceneTests
         Play.EmptyBoard(29);
         Play.Balls.NextTurn();
         Assert.Equal(30, (int)Play.Blocks.stage);
-        var boss = Play.Blocks.blockCont.Single(b => b.gameObject.activeSelf && b.coffee is MetalBlock);
+        var boss = Play.Blocks.blockCont.Single(b => b.gameObject.activeSelf && b.block is MetalBlock);
         Assert.True(Play.Blocks.warnEffect.activeSelf);
         int stars = Net_ST.I.INVEN_GEM;
-        boss.coffee.CollapseSelf();
+        boss.block.CollapseSelf();
         Host.Wait(0.5f);
         Assert.True(Net_ST.I.INVEN_GEM >= stars + 10);
         Assert.Equal(1, Singleton<QuestManager>.Instance.userdata.act_count[(int)GlobalDefines.g_QuestType.FISH]);

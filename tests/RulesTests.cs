@@ -103,14 +103,14 @@ public class RulesTests
         Play.EmptyBoard(5);
         Play.Blocks.CreateNewBlock(7, 3, 2, 5);
         var ninja = (BlockHolder)Play.Blocks.blockMap[3, 2];
-        Assert.IsType<NinjaBlock>(ninja.coffee);
+        Assert.IsType<NinjaBlock>(ninja.block);
         for (int i = 0; i < 30; i++)
         {
-            ninja.coffee.BeforeWave(0, 1);
+            ninja.block.BeforeWave(0, 1);
             Assert.NotEqual(0, ninja.waveX);
         }
         foreach (int x in new[] { 0, 1, 2, 4, 5, 6 }) Play.Blocks.CreateNewBlock(0, x, 2, 5);
-        ninja.coffee.BeforeWave(0, 1);
+        ninja.block.BeforeWave(0, 1);
         Assert.Equal(0, ninja.waveX);
     }
 
