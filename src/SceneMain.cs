@@ -144,7 +144,7 @@ public class SceneMain : MonoBehaviour, MonoBehaviour_Event
 
             if (m_PopupParent.transform.childCount == 0)
             {
-                GameObject _go = STM.I.PopupExit(this, m_PopupParent.transform, "게임 종료", "게임을 종료 하시겠습니까?", "CallBack", "ok_게임종료", "CallBack", "ok_게임종료취소", ScriptPopupExit.POPUP_TYPE.EXIT);
+                STM.I.PopupExit(this, m_PopupParent.transform, "게임 종료", "게임을 종료 하시겠습니까?", "CallBack", "ok_게임종료", "CallBack", "ok_게임종료취소", ScriptPopupExit.POPUP_TYPE.EXIT);
             }
         }
         if (STD.I.m_myNick != m_nickname.text)
@@ -974,8 +974,6 @@ public class SceneMain : MonoBehaviour, MonoBehaviour_Event
 
             m_QuestNotiCheck.Init();
 
-
-            System.DateTime dateTime_now = System.DateTime.Now;
 
             //리워드
             PushReward();
