@@ -169,7 +169,7 @@ public class BlockHolder : MapHolder
 		{
 			kind = Instantiate(Singleton<BlockManager>.Instance.blockSamples[_kind]);
 		}
-		holderKind = 1;
+		holderKind = (int)GlobalDefines.g_HolderKind.BLOCK;
 		kind.transform.parent = transform;
 		kind.transform.localScale = Vector3.one;
 		kind.transform.localPosition = Vector3.zero;

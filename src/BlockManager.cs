@@ -468,13 +468,13 @@ public class BlockManager : Singleton<BlockManager>
 						case 1:	// Line Eraser
 							// Line-eraser blocks have low glood: stage/7, at least 1. For example,
 							// stage 20 gives 2 and stage 5 gives 1.
-							CreateNewBlock(6, tnum, 0, Mathf.Clamp((int)stage / 7, 1, (int)stage));
+							CreateNewBlock((int)GlobalDefines.g_BlockKind.RAINBOW, tnum, 0, Mathf.Clamp((int)stage / 7, 1, (int)stage));
 							break;
 						case 2:	// Star
-							CreateNewBlock(7, tnum, 0, (int)stage, (i == _doubOrder));
+							CreateNewBlock((int)GlobalDefines.g_BlockKind.NINJA, tnum, 0, (int)stage, (i == _doubOrder));
 							break;
 						case 3:	// Heavy
-							CreateNewBlock(8, tnum, 0, (int)stage);
+							CreateNewBlock((int)GlobalDefines.g_BlockKind.BOLT, tnum, 0, (int)stage);
 							break;
 						case 4: // Phantom
 							// Only one phantom block is placed per wave. Later special rolls give
@@ -485,7 +485,7 @@ public class BlockManager : Singleton<BlockManager>
 							}
 							else
 							{
-								CreateNewBlock(9, tnum, 0, (int)stage, (i == _doubOrder));
+								CreateNewBlock((int)GlobalDefines.g_BlockKind.ICE, tnum, 0, (int)stage, (i == _doubOrder));
 								tDoublePlus = true;
 							}
 							break;
@@ -542,8 +542,8 @@ public class BlockManager : Singleton<BlockManager>
 				{
 					_check[tFirst] = true;
 					_check[tRand] = true;
-					CreateNewBlock(11, tFirst, 0, (int)stage * 2);
-					CreateNewBlock(11, tRand, 0, (int)stage * 2);
+					CreateNewBlock((int)GlobalDefines.g_BlockKind.HIDE, tFirst, 0, (int)stage * 2);
+					CreateNewBlock((int)GlobalDefines.g_BlockKind.HIDE, tRand, 0, (int)stage * 2);
 
 					nowWaveStep = 1;
 				}
@@ -558,9 +558,9 @@ public class BlockManager : Singleton<BlockManager>
 				{
 					_check[tFirst] = true;
 					_check[tFirst + 1] = true;
-					// One kind-10 block covers two columns. Both flags are set, but only the left
+					// One CLOUD block covers two columns. Both flags are set, but only the left
 					// column is passed in.
-					CreateNewBlock(10, tFirst, 0, (int)stage * 2);
+					CreateNewBlock((int)GlobalDefines.g_BlockKind.CLOUD, tFirst, 0, (int)stage * 2);
 
 					nowWaveStep = 1;
 				}
@@ -610,8 +610,8 @@ public class BlockManager : Singleton<BlockManager>
 				{
 					_check[tFirst] = true;
 					_check[tRand] = true;
-					CreateNewBlock(11, tFirst, 0, (int)stage * 2);
-					CreateNewBlock(11, tRand, 0, (int)stage * 2);
+					CreateNewBlock((int)GlobalDefines.g_BlockKind.HIDE, tFirst, 0, (int)stage * 2);
+					CreateNewBlock((int)GlobalDefines.g_BlockKind.HIDE, tRand, 0, (int)stage * 2);
 					
 					nowWaveStep = 1;
 				}
@@ -623,7 +623,7 @@ public class BlockManager : Singleton<BlockManager>
 				if (!_check[tFirst])
 				{
 					_check[tFirst] = true;
-					CreateNewBlock(13, tFirst, 0, (int)stage * 2);
+					CreateNewBlock((int)GlobalDefines.g_BlockKind.MIRROR, tFirst, 0, (int)stage * 2);
 					
 					nowWaveStep = 1;
 				}
@@ -655,7 +655,7 @@ public class BlockManager : Singleton<BlockManager>
 		
 		_check[tFirst] = true;
 		_check[tFirst + 1] = true;
-		CreateNewBlock(12, tFirst, 1, (int)stage * 4);
+		CreateNewBlock((int)GlobalDefines.g_BlockKind.METAL, tFirst, 1, (int)stage * 4);
 
 		nowWaveStep = 1;
 	}
@@ -881,7 +881,7 @@ public class BlockManager : Singleton<BlockManager>
 		{
 			// Only real blocks (holderKind 1) in the row just above g_EndLine count toward danger.
 			// Adders and items there are ignored.
-			if (blockMap[i, GlobalDefines.g_EndLine - 1] != null && blockMap[i, GlobalDefines.g_EndLine - 1].holderKind == 1)
+			if (blockMap[i, GlobalDefines.g_EndLine - 1] != null && blockMap[i, GlobalDefines.g_EndLine - 1].holderKind == (int)GlobalDefines.g_HolderKind.BLOCK)
 				tDngr++;
 		}
 
@@ -898,7 +898,7 @@ public class BlockManager : Singleton<BlockManager>
 		for (int i = 0; i < GlobalDefines.g_BlockCountPerLine; i++)
 		{
 			tHolder = blockMap[i, GlobalDefines.g_EndLine - 1];
-			if (tHolder != null && tHolder.holderKind == 1)
+			if (tHolder != null && tHolder.holderKind == (int)GlobalDefines.g_HolderKind.BLOCK)
 			{
 				BlockHolder	tRescuer = tHolder.GetComponent<BlockHolder>();
 				if (tRescuer != null)
@@ -938,7 +938,7 @@ public class BlockManager : Singleton<BlockManager>
 		case 1: // _yPoint X
 			for (int i = 0; i < GlobalDefines.g_BlockCountPerLine; i++)
 			{
-				if (blockMap[i, _yPoint] != null && blockMap[i, _yPoint].holderKind == 1
+				if (blockMap[i, _yPoint] != null && blockMap[i, _yPoint].holderKind == (int)GlobalDefines.g_HolderKind.BLOCK
 					&& blockMap[i, _yPoint].gameObject.activeInHierarchy)
 				{
 					BlockHolder	th = blockMap[i, _yPoint].GetComponent<BlockHolder>();
@@ -952,7 +952,7 @@ public class BlockManager : Singleton<BlockManager>
 		case 2: // _xPoint Y
 			for (int i = 0; i < GlobalDefines.g_BlockMapHeight; i++)
 			{
-				if (blockMap[_xPoint, i] != null && blockMap[_xPoint, i].holderKind == 1
+				if (blockMap[_xPoint, i] != null && blockMap[_xPoint, i].holderKind == (int)GlobalDefines.g_HolderKind.BLOCK
 					&& blockMap[_xPoint, i].gameObject.activeInHierarchy)
 				{
 					BlockHolder	th = blockMap[_xPoint, i].GetComponent<BlockHolder>();
@@ -965,7 +965,7 @@ public class BlockManager : Singleton<BlockManager>
 		case 3: // _yPoint & _xPoint X Y
 			for (int i = 0; i < GlobalDefines.g_BlockCountPerLine; i++)
 			{
-				if (blockMap[i, _yPoint] != null && blockMap[i, _yPoint].holderKind == 1
+				if (blockMap[i, _yPoint] != null && blockMap[i, _yPoint].holderKind == (int)GlobalDefines.g_HolderKind.BLOCK
 					&& blockMap[i, _yPoint].gameObject.activeInHierarchy)
 				{
 					BlockHolder	th = blockMap[i, _yPoint].GetComponent<BlockHolder>();
@@ -975,7 +975,7 @@ public class BlockManager : Singleton<BlockManager>
 			
 			for (int i = 0; i < GlobalDefines.g_BlockMapHeight; i++)
 			{
-				if (blockMap[_xPoint, i] != null && blockMap[_xPoint, i].holderKind == 1
+				if (blockMap[_xPoint, i] != null && blockMap[_xPoint, i].holderKind == (int)GlobalDefines.g_HolderKind.BLOCK
 					&& blockMap[_xPoint, i].gameObject.activeInHierarchy)
 				{
 					BlockHolder	th = blockMap[_xPoint, i].GetComponent<BlockHolder>();

@@ -74,6 +74,6 @@ public class BoltBlock : Block
 	public override void BeforeDestroy ()
 	{
 		base.BeforeDestroy ();	
-		Singleton<QuestManager>.Instance.RenewProgress(8, 1);
+		Singleton<QuestManager>.Instance.RenewProgress((int)GlobalDefines.g_QuestType.WINDCATCHER, 1);
 	}
 }

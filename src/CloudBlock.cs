@@ -68,7 +68,7 @@ public class CloudBlock : BigBlock
 	public override void BeforeDestroy ()
 	{
 		base.BeforeDestroy ();	
-		Singleton<QuestManager>.Instance.RenewProgress(4, 1);
+		Singleton<QuestManager>.Instance.RenewProgress((int)GlobalDefines.g_QuestType.CLOUD, 1);
 	}
 
 

@@ -31,7 +31,7 @@ public class ContinueUI : MonoBehaviour
 	void Update()
 	{
 		// Like the game over screen, the offer holds the popup state so no play or pause runs under it.
-		Singleton<BallManager>.Instance.gameState = 4;
+		Singleton<BallManager>.Instance.gameState = (int)GlobalDefines.g_GameState.POPUP;
 		if (poorPause)
 			return;
 		if (Input.GetKeyUp(KeyCode.Escape))

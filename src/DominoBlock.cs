@@ -41,7 +41,7 @@ public class DominoBlock : Block
 	{
 		base.BeforeDestroy ();	
 		Singleton<BlockManager>.Instance.RingBell(deathrattle);
-		Singleton<QuestManager>.Instance.RenewProgress(7, 1);
+		Singleton<QuestManager>.Instance.RenewProgress((int)GlobalDefines.g_QuestType.RAINBOW, 1);
 	}
 
 	public override void Init (BlockHolder _holder)

@@ -31,7 +31,7 @@ public class FastButton : MonoBehaviour {
 
 		//광고 배속 시간 재기 계산
 		if(Singleton<PlayerManager>.Instance.speedTime > 0f){
-			if (Singleton<BallManager>.Instance.gameState != 4) {
+			if (Singleton<BallManager>.Instance.gameState != (int)GlobalDefines.g_GameState.POPUP) {
 				Singleton<PlayerManager>.Instance.speedTime -= Time.deltaTime;
 				// The remaining time is halved before splitting into minutes and seconds, so a
 				// speedTime of 240 shows as 02:00.

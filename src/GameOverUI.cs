@@ -130,8 +130,8 @@ public class GameOverUI : MonoBehaviour {
 
     private void Update()
     {
-        // State 4 is set every frame, so no gameplay input resumes while this screen is shown.
-        Singleton<BallManager>.Instance.gameState = 4;
+        // POPUP is set every frame, so no gameplay input resumes while this screen is shown.
+        Singleton<BallManager>.Instance.gameState = (int)GlobalDefines.g_GameState.POPUP;
         if (Input.GetKeyUp(KeyCode.Escape))
         {
             if (!gameExitPause)

@@ -31,7 +31,7 @@ public class HideBlock : Block
 	public override void BeforeDestroy ()
 	{
 		base.BeforeDestroy ();	
-		Singleton<QuestManager>.Instance.RenewProgress(5, 1);
+		Singleton<QuestManager>.Instance.RenewProgress((int)GlobalDefines.g_QuestType.BEE, 1);
 	}
 	
 	public override void Init (BlockHolder _holder)

@@ -203,7 +203,7 @@ public class IceBlock : Block
 			mapId = Singleton<BlockManager>.Instance.blockMap[holder.mapX -1 , holder.mapY];
 			if (mapId != null)
 			{	
-				if (mapId.holderKind == 1)
+				if (mapId.holderKind == (int)GlobalDefines.g_HolderKind.BLOCK)
 				{
 					return true;
 				}
@@ -218,7 +218,7 @@ public class IceBlock : Block
 			mapId = Singleton<BlockManager>.Instance.blockMap[holder.mapX +1 , holder.mapY];
 			if (mapId != null)
 			{	
-				if (mapId.holderKind == 1)
+				if (mapId.holderKind == (int)GlobalDefines.g_HolderKind.BLOCK)
 				{
 					return true;
 				}
@@ -247,7 +247,7 @@ public class IceBlock : Block
 	{
 		base.BeforeDestroy ();	
 		Singleton<BlockManager>.Instance.RingBell(deathrattle);
-		Singleton<QuestManager>.Instance.RenewProgress(3, 1);
+		Singleton<QuestManager>.Instance.RenewProgress((int)GlobalDefines.g_QuestType.MOUSE, 1);
 	}
 
 	public override void BeforeWave (int _mapX, int _mapY)

@@ -27,8 +27,8 @@ public class ItemHolder : MapHolder {
 	
 	// Update is called once per frame
 	void Update () {
-		// The rotation tween pauses while the ball manager's gameState is 4.
-		if(Singleton<BallManager>.Instance.gameState == 4)
+		// The rotation tween pauses while the ball manager's gameState is POPUP.
+		if(Singleton<BallManager>.Instance.gameState == (int)GlobalDefines.g_GameState.POPUP)
 			ownTween.enabled = false;
 		else
 			ownTween.enabled = true;
@@ -112,7 +112,7 @@ public class ItemHolder : MapHolder {
 		used = false;
 		waveMoved = false;
 		
-		this.holderKind = 2;
+		this.holderKind = (int)GlobalDefines.g_HolderKind.ITEM;
 		
 		Singleton<BlockManager>.Instance.blockMap[mapX,mapY] = this;
 	}

@@ -19,9 +19,9 @@ public class ItemSlot : MonoBehaviour {
 		else
 		{
 			UImama.PopPa.PoorPopup();
-            // When the player cannot pay, the game stays in state 4 while the shortage popup is
+            // When the player cannot pay, the game stays in POPUP state while the shortage popup is
             // open.
-            Singleton<BallManager>.Instance.gameState = 4;
+            Singleton<BallManager>.Instance.gameState = (int)GlobalDefines.g_GameState.POPUP;
             return;
         }
 			

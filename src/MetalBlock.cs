@@ -152,7 +152,7 @@ public class MetalBlock : BigBlock
         for(int i = 0; i < width; i++)
         {
             target = BlockManager.Instance.blockMap[holder.mapX + i, holder.mapY];
-            if (target != null && target != holder && target.holderKind == 1)//머리
+            if (target != null && target != holder && target.holderKind == (int)GlobalDefines.g_HolderKind.BLOCK)//머리
             {
                 BlockHolder h = target.GetComponent<BlockHolder>();
                 holder.AddGlood(h.Glood);
@@ -166,7 +166,7 @@ public class MetalBlock : BigBlock
                 return;
             }
             target = BlockManager.Instance.blockMap[holder.mapX - 1, holder.mapY];
-            if (target != null && target != holder && target.holderKind == 1)//머리
+            if (target != null && target != holder && target.holderKind == (int)GlobalDefines.g_HolderKind.BLOCK)//머리
             {
                 BlockHolder h = target.GetComponent<BlockHolder>();
                 holder.AddGlood(h.Glood);
@@ -180,7 +180,7 @@ public class MetalBlock : BigBlock
                 return;
             }
             target = BlockManager.Instance.blockMap[holder.mapX + 2, holder.mapY];
-            if (target != null && target != holder && target.holderKind == 1)//머리
+            if (target != null && target != holder && target.holderKind == (int)GlobalDefines.g_HolderKind.BLOCK)//머리
             {
                 BlockHolder h = target.GetComponent<BlockHolder>();
                 holder.AddGlood(h.Glood);

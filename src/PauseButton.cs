@@ -10,27 +10,27 @@ public class PauseButton : MonoBehaviour {
 
     public void DoYourJob()
     {
-        // State 4 means a popup is already up, so the state before it is saved only once and is
-        // not overwritten by 4.
-        if (Singleton<BallManager>.Instance.gameState == 4)
+        // POPUP means a popup is already up, so the state before it is saved only once and is
+        // not overwritten by POPUP.
+        if (Singleton<BallManager>.Instance.gameState == (int)GlobalDefines.g_GameState.POPUP)
             return;
 
         Popup.SetActive(true);
-        if (Singleton<BallManager>.Instance.gameState != 4)
+        if (Singleton<BallManager>.Instance.gameState != (int)GlobalDefines.g_GameState.POPUP)
             UImama.saveState = Singleton<BallManager>.Instance.gameState;
 
-        Singleton<BallManager>.Instance.gameState = 4;
+        Singleton<BallManager>.Instance.gameState = (int)GlobalDefines.g_GameState.POPUP;
     }
 
     private void Update()
     {
-        if (Singleton<BallManager>.Instance.gameState != 4 && (Input.GetKeyUp(KeyCode.Escape)))
+        if (Singleton<BallManager>.Instance.gameState != (int)GlobalDefines.g_GameState.POPUP && (Input.GetKeyUp(KeyCode.Escape)))
         {
             Popup.SetActive(true);
-            if (Singleton<BallManager>.Instance.gameState != 4)
+            if (Singleton<BallManager>.Instance.gameState != (int)GlobalDefines.g_GameState.POPUP)
                 UImama.saveState = Singleton<BallManager>.Instance.gameState;
 
-            Singleton<BallManager>.Instance.gameState = 4;
+            Singleton<BallManager>.Instance.gameState = (int)GlobalDefines.g_GameState.POPUP;
         }
 
         if(losing)
@@ -45,7 +45,7 @@ public class PauseButton : MonoBehaviour {
         if (Application.platform == RuntimePlatform.WindowsEditor)
             return;
 
-        if (Singleton<BallManager>.Instance.gameState == 4)
+        if (Singleton<BallManager>.Instance.gameState == (int)GlobalDefines.g_GameState.POPUP)
             return;
 
         // Going to the background pauses the game and starts timing, except when an ad caused the
@@ -70,7 +70,7 @@ public class PauseButton : MonoBehaviour {
         // Returning after more than 10 seconds away while paused shows an interstitial; if the ad
         // flag is still set, it is cleared instead and the timer is not reset. Any other return
         // clears the ad flag too.
-        if (losingTimer > 10 && Singleton<BallManager>.Instance.gameState == 4 && hasFocus)
+        if (losingTimer > 10 && Singleton<BallManager>.Instance.gameState == (int)GlobalDefines.g_GameState.POPUP && hasFocus)
         {
             if (Singleton<PersonalADManager>.Instance.AdShow)
             {

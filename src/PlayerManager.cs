@@ -232,7 +232,7 @@ public class PlayerManager : Singleton<PlayerManager>, MonoBehaviour_Event
     public void UseItem(int _kind)
     {
         // Quest 9 counts skill item uses.
-        Singleton<QuestManager>.Instance.RenewProgress(9, 1); // 스킬 아이템 사용 횟수(퀘스트 9번에 저장)
+        Singleton<QuestManager>.Instance.RenewProgress((int)GlobalDefines.g_QuestType.USE_SKILL, 1); // 스킬 아이템 사용 횟수(퀘스트 9번에 저장)
 
         itemUseAchieve = itemUseAchieve + 1;
         if (itemUseAchieve >= 1)

@@ -5,15 +5,15 @@ public class PopupButton : MonoBehaviour {
 
     public void DoYourJob () {
 	
-		if(Singleton<BallManager>.Instance.gameState == 4)
+		if(Singleton<BallManager>.Instance.gameState == (int)GlobalDefines.g_GameState.POPUP)
 			return;
 
-		// Opens only from state 0, and sets state 4 so other buttons ignore input while it is
+		// Opens only from WAIT, and sets POPUP so other buttons ignore input while it is
 		// open.
-		if(Singleton<BallManager>.Instance.gameState == 0)
+		if(Singleton<BallManager>.Instance.gameState == (int)GlobalDefines.g_GameState.WAIT)
 		{
 			Popup.SetActive(true);
-			Singleton<BallManager>.Instance.gameState = 4;
+			Singleton<BallManager>.Instance.gameState = (int)GlobalDefines.g_GameState.POPUP;
 
 		}
 	}

@@ -5,9 +5,9 @@ public class PopupClose : MonoBehaviour {
 
     public void DoYourJob () {
 		
-		// Closing always returns state 4 to 0 and unfreezes a time scale of zero.
-		if(Singleton<BallManager>.Instance.gameState == 4)
-			Singleton<BallManager>.Instance.gameState = 0;
+		// Closing always returns POPUP to WAIT and unfreezes a time scale of zero.
+		if(Singleton<BallManager>.Instance.gameState == (int)GlobalDefines.g_GameState.POPUP)
+			Singleton<BallManager>.Instance.gameState = (int)GlobalDefines.g_GameState.WAIT;
 
 		if(Time.timeScale == 0)
 		{
@@ -19,8 +19,8 @@ public class PopupClose : MonoBehaviour {
 
 	private void Update()
 	{
-		// Escape closes whenever any popup state (4) is active.
-		if(Singleton<BallManager>.Instance.gameState == 4 && Input.GetKeyUp(KeyCode.Escape))
+		// Escape closes whenever the POPUP state is active.
+		if(Singleton<BallManager>.Instance.gameState == (int)GlobalDefines.g_GameState.POPUP && Input.GetKeyUp(KeyCode.Escape))
 		{
 			DoYourJob();
 		}

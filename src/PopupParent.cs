@@ -144,7 +144,7 @@ public class PopupParent : MonoBehaviour, MonoBehaviour_Event {
                 break;
             case "ok_상점으로":
                 {
-                    Singleton<PlayerManager>.Instance.shopState = 4;
+                    Singleton<PlayerManager>.Instance.shopState = (int)GlobalDefines.g_GameState.POPUP;
                     ShopLitePopup();
                 }
                 break;
@@ -158,7 +158,7 @@ public class PopupParent : MonoBehaviour, MonoBehaviour_Event {
                     }
                     else
                     {
-                        Singleton<BallManager>.Instance.gameState = 0;
+                        Singleton<BallManager>.Instance.gameState = (int)GlobalDefines.g_GameState.WAIT;
                     }
                 }
                break;
@@ -194,7 +194,7 @@ public class PopupParent : MonoBehaviour, MonoBehaviour_Event {
                     }
                     else
                     {
-                        Singleton<BallManager>.Instance.gameState = 0;
+                        Singleton<BallManager>.Instance.gameState = (int)GlobalDefines.g_GameState.WAIT;
                     }
                 }
                 break;

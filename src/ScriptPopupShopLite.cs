@@ -683,7 +683,7 @@ public class ScriptPopupShopLite : MonoBehaviour, MonoBehaviour_Event {
         {
             G.EventSystem.UnregisterListenerAll(this);
 
-            if (SceneManager.GetActiveScene().name == "GameScene" && Singleton<BallManager>.Instance.gameState == 4)
+            if (SceneManager.GetActiveScene().name == "GameScene" && Singleton<BallManager>.Instance.gameState == (int)GlobalDefines.g_GameState.POPUP)
             {
                 Singleton<BallManager>.Instance.gameState = Singleton<PlayerManager>.Instance.shopState;
                 transform.parent.SendMessage("CallBack", "ok_상점종료");

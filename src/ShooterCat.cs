@@ -38,11 +38,11 @@ public class ShooterCat : MonoBehaviour {
   // Update is called once per frame
   void Update () {
 
-    if (Singleton<BallManager>.Instance.gameState == 4) {
+    if (Singleton<BallManager>.Instance.gameState == (int)GlobalDefines.g_GameState.POPUP) {
       tween4.enabled = false;
     } else tween4.enabled = true;
 
-    if (Singleton<BallManager>.Instance.gameState == 1 || Singleton<BallManager>.Instance.gameState == 2) {
+    if (Singleton<BallManager>.Instance.gameState == (int)GlobalDefines.g_GameState.DRAG || Singleton<BallManager>.Instance.gameState == (int)GlobalDefines.g_GameState.SHOOT) {
       if (once) {
         once = false;
         tween1.tweenFactor = 0f;
