@@ -7,12 +7,12 @@ public class GameSceneTests
     static BlockHolder At(int x, int y) { return Play.Blocks.blockMap[x, y] as BlockHolder; }
 
     [Fact]
-    public void G1_NewGameThenTheSavedBoardIsRestored()
+    public void NewGameThenTheSavedBoardIsRestored()
     {
         Play.ToGame();
         Assert.Equal(1, (int)Play.Blocks.stage);
         Assert.Equal(1, Play.Blocks.GetAdderCount());
-        Assert.Equal(0, Play.Balls.gameState);
+        Assert.Equal((int)GlobalDefines.g_GameState.WAIT, Play.Balls.gameState);
         Play.Shoot();
         Assert.Equal(2, (int)Play.Blocks.stage);
         string board = Play.Screen.Split('\n').Skip(2).Take(9).Aggregate((a, b) => a + b);
@@ -27,7 +27,7 @@ public class GameSceneTests
     }
 
     [Fact]
-    public void G2_DragAimsAndReleaseShootsEveryBallThatComesBackToTheFirstLanding()
+    public void DragAimsAndReleaseShootsEveryBallThatComesBackToTheFirstLanding()
     {
         Play.ToGame();
         Play.Balls.BallIngre = 3;
@@ -36,25 +36,25 @@ public class GameSceneTests
         Host.Wait(0.1f);
         Input.Touch(new Vector3(300, 600), true);
         Host.Wait(0.1f);
-        Assert.Equal(1, Play.Balls.gameState);
+        Assert.Equal((int)GlobalDefines.g_GameState.DRAG, Play.Balls.gameState);
         Assert.NotNull(Host.Find("ShootArrow/Cap"));
         Assert.True(Host.Find("ShootArrow/subLine").transform.localEulerAngles.z != 0);
         Host.Wait(0.2f);
         Assert.InRange(Host.Find("ShootArrow/mainLine/Arrow_0").transform.localPosition.y, 0.02f, 0.1f);
         Input.Touch(new Vector3(300, 600), false);
         Host.Wait(0.02f);
-        Assert.Equal(2, Play.Balls.gameState);
+        Assert.Equal((int)GlobalDefines.g_GameState.SHOOT, Play.Balls.gameState);
         Host.Wait(0.5f);
         Assert.Equal(3, Play.All<Broker>().Length);
         Assert.All(Play.All<Broker>(), b => Assert.True(b.ownBody.velocity.y != 0 || b.ownBody.velocity.x != 0));
-        for (int i = 0; i < 40 && Play.Balls.gameState != 0; i++) Host.Wait(0.5f);
-        Assert.Equal(0, Play.Balls.gameState);
+        for (int i = 0; i < 40 && Play.Balls.gameState != (int)GlobalDefines.g_GameState.WAIT; i++) Host.Wait(0.5f);
+        Assert.Equal((int)GlobalDefines.g_GameState.WAIT, Play.Balls.gameState);
         Assert.Empty(Play.All<Broker>());
         Assert.NotEqual(0f, Play.Balls.Meow.Goal);
     }
 
     [Fact]
-    public void G3_HitsCountDownAndClearingTheBoardPaysFiveStarsOnce()
+    public void HitsCountDownAndClearingTheBoardPaysFiveStarsOnce()
     {
         Play.ToGame();
         Play.EmptyBoard(5);
@@ -73,7 +73,7 @@ public class GameSceneTests
     }
 
     [Fact]
-    public void G4_TurnEndMovesEverythingDownAndSaves()
+    public void TurnEndMovesEverythingDownAndSaves()
     {
         Play.ToGame();
         var first = Play.Blocks.blockCont.First(b => b.gameObject.activeSelf);
@@ -91,7 +91,7 @@ public class GameSceneTests
     }
 
     [Fact]
-    public void G5_AdderAddsABallAndFieldItemsAct()
+    public void AdderAddsABallAndFieldItemsAct()
     {
         Play.ToGame();
         Play.EmptyBoard(5);
@@ -109,7 +109,7 @@ public class GameSceneTests
     }
 
     [Fact]
-    public void G6_SpecialBlocksComeWithTheStagesAndTheBossFishEveryThirty()
+    public void SpecialBlocksComeWithTheStagesAndTheBossFishEveryThirty()
     {
         Play.ToGame();
         Play.Blocks.stage = 4;
@@ -139,15 +139,15 @@ public class GameSceneTests
     }
 
     [Fact]
-    public void G7_SkillsCostStarsAndAShortageOffersTheShop()
+    public void SkillsCostStarsAndAShortageOffersTheShop()
     {
         Play.ToGame();
         Play.Tap("Btn_Skill");
-        Assert.Equal(4, Play.Balls.gameState);
+        Assert.Equal((int)GlobalDefines.g_GameState.POPUP, Play.Balls.gameState);
         Play.Tap("Skills/Slot_1");
         Assert.Contains("상점으로 이동하시겠습니까?", Play.Screen);
         Play.Tap("PopupYesNo/Btn_Cancel");
-        Assert.Equal(0, Play.Balls.gameState);
+        Assert.Equal((int)GlobalDefines.g_GameState.WAIT, Play.Balls.gameState);
 
         Singleton<PlayerManager>.Instance.AddStar(100);
         Host.Wait(0.2f);
@@ -161,19 +161,19 @@ public class GameSceneTests
     }
 
     [Fact]
-    public void G8_PauseFreezesPlayAndResumesOrGoesHome()
+    public void PauseFreezesPlayAndResumesOrGoesHome()
     {
         Play.ToGame();
         Host.Drag(360, 300, 300, 700);
         Play.Tap("Btn_Pause");
-        Assert.Equal(4, Play.Balls.gameState);
+        Assert.Equal((int)GlobalDefines.g_GameState.POPUP, Play.Balls.gameState);
         Assert.True(Play.Balls.shootFreeze);
         var ball = Play.All<Broker>().First();
         var at = ball.transform.position;
         Host.Wait(1f);
         Assert.Equal(at, ball.transform.position);
         Play.Tap("PopupPause/Btn_Cancel");
-        Assert.Equal(2, Play.Balls.gameState);
+        Assert.Equal((int)GlobalDefines.g_GameState.SHOOT, Play.Balls.gameState);
         Assert.False(Play.Balls.shootFreeze);
 
         Host.Back();
@@ -185,7 +185,7 @@ public class GameSceneTests
         Play.Tap("Btn_Play");
         Host.Wait(1.5f);
         Assert.Equal(1, (int)Play.Blocks.stage);
-        Assert.Equal(0, Play.Balls.gameState);
+        Assert.Equal((int)GlobalDefines.g_GameState.WAIT, Play.Balls.gameState);
         Play.Shoot();
         Assert.Equal(2, (int)Play.Blocks.stage);
 
@@ -193,15 +193,15 @@ public class GameSceneTests
         // seconds away shows an interstitial on the way back
         Play.Tap("Btn_Fast");
         Player.Background(1);
-        Assert.Equal(0, Play.Balls.gameState);
+        Assert.Equal((int)GlobalDefines.g_GameState.WAIT, Play.Balls.gameState);
         int ads = G.Ads.InterstitialAd.Shown;
         Player.Background(11);
-        Assert.Equal(4, Play.Balls.gameState);
+        Assert.Equal((int)GlobalDefines.g_GameState.POPUP, Play.Balls.gameState);
         Assert.Equal(ads + 1, G.Ads.InterstitialAd.Shown);
     }
 
     [Fact]
-    public void G9_GameOverOffersAContinueThenTheGameOverScreen()
+    public void GameOverOffersAContinueThenTheGameOverScreen()
     {
         Play.ToGameOver();
         Assert.Equal(BallManager.GAME_STATE.DIE, Play.Balls.gameState);
@@ -212,17 +212,17 @@ public class GameSceneTests
         Assert.Single(Play.Screen.Split('\n'), l => l.Contains("Pause] "));
         Play.Tap("PopupPause/Btn_Cancel");
         Host.Drag(360, 300, 360, 700);
-        Assert.Equal(4, Play.Balls.gameState);
+        Assert.Equal((int)GlobalDefines.g_GameState.POPUP, Play.Balls.gameState);
         Assert.Empty(Play.All<Broker>());
         Play.Tap("Continue/Btn_GiveUp");
         Assert.Equal("10", Host.Find("GameOver/finalScore").GetComponent<UILabel>().text);
         Play.Tap("GameOver/Btn_Retry");
         Assert.Equal(1, (int)Play.Blocks.stage);
-        Assert.Equal(0, Play.Balls.gameState);
+        Assert.Equal((int)GlobalDefines.g_GameState.WAIT, Play.Balls.gameState);
     }
 
     [Fact]
-    public void G10_FastButtonDoublesTheSpeedForAWhile()
+    public void FastButtonDoublesTheSpeedForAWhile()
     {
         Play.ToGame();
         int ads = G.Ads.InterstitialAd.Shown;
@@ -243,7 +243,7 @@ public class GameSceneTests
     }
 
     [Fact]
-    public void G11_PlayCountsQuestProgress()
+    public void PlayCountsQuestProgress()
     {
         Play.ToGame();
         Singleton<PlayerManager>.Instance.AddStar(10);

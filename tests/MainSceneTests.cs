@@ -6,7 +6,7 @@ using Xunit;
 public class MainSceneTests
 {
     [Fact]
-    public void M1_FirstStartRunsTheStartupFlowAndLoadsTheLocalData()
+    public void FirstStartRunsTheStartupFlowAndLoadsTheLocalData()
     {
         Play.ToMenu();
         Assert.Null(Play.Popup("PopupPolicy(Clone)"));
@@ -19,7 +19,7 @@ public class MainSceneTests
     }
 
     [Fact]
-    public void M1_LaterStartSkipsTermsAndAttendanceAndPaysTheWeeklyStars()
+    public void LaterStartSkipsTermsAndAttendanceAndPaysTheWeeklyStars()
     {
         Play.ToMenu();
         string uid = Net_ST.I.LOADTEXT("LOGIN_UID", "");
@@ -36,7 +36,7 @@ public class MainSceneTests
     }
 
     [Fact]
-    public void M1_RefusingTheTermsEndsAtTheLogoScene()
+    public void RefusingTheTermsEndsAtTheLogoScene()
     {
         Play.Start();
         Play.Tap("PopupPolicy(Clone)/Btn_Close");
@@ -48,7 +48,7 @@ public class MainSceneTests
     }
 
     [Fact]
-    public void M2_PlayButtonGoesThroughTheEyecatchToGameScene()
+    public void PlayButtonGoesThroughTheEyecatchToGameScene()
     {
         Play.ToMenu();
         Host.Tap("Btn_Play");
@@ -58,7 +58,7 @@ public class MainSceneTests
     }
 
     [Fact]
-    public void M3_OptionsAreKeptAcrossARestartAndTheMusicFollows()
+    public void OptionsAreKeptAcrossARestartAndTheMusicFollows()
     {
         Play.ToMenu();
         Play.Tap("Btn_Option");
@@ -95,7 +95,7 @@ public class MainSceneTests
     }
 
     [Fact]
-    public void M4_NicknameRulesThenTheRankingShowsTheWeeklyScore()
+    public void NicknameRulesThenTheRankingShowsTheWeeklyScore()
     {
         Play.ToMenu();
         Net_ST.I.Server.Set(Net_ST.I.LOADTEXT("LOGIN_UID", ""), "score_week", "12");
@@ -123,7 +123,7 @@ public class MainSceneTests
     }
 
     [Fact]
-    public void M5_ShopShowsStarsSellsForStarsAndAnswersUnpaid()
+    public void ShopShowsStarsSellsForStarsAndAnswersUnpaid()
     {
         Play.ToMenu();
         new PlayerManagerAccess().AddStars(20);
@@ -150,7 +150,7 @@ public class MainSceneTests
     }
 
     [Fact]
-    public void M6_SocialPopupNeedsASignInThatIsNotHere()
+    public void SocialPopupNeedsASignInThatIsNotHere()
     {
         Play.ToMenu();
         Play.Tap("Btn_Social");
@@ -159,7 +159,7 @@ public class MainSceneTests
     }
 
     [Fact]
-    public void M10_AServerAlertShowsInTheTopBannerAndTheBackKeyAsksBeforeQuitting()
+    public void AServerAlertShowsInTheTopBannerAndTheBackKeyAsksBeforeQuitting()
     {
         Play.ToMenu();
         string store = System.IO.Path.Combine(Play.Dir, "server.json");

@@ -5,7 +5,7 @@ using Xunit;
 public class MenuTests
 {
     [Fact]
-    public void M7_QuestsShowProgressAndPayStarsOrACatAndTheBadgeFollows()
+    public void QuestsShowProgressAndPayStarsOrACatAndTheBadgeFollows()
     {
         Play.ToMenu();
         var quests = Singleton<QuestManager>.Instance;
@@ -37,7 +37,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void M8_CatDrawPriceRisesWithCatsAndEachOutcomeShows()
+    public void CatDrawPriceRisesWithCatsAndEachOutcomeShows()
     {
         Play.ToMenu();
         Play.Tap("Btn_Gacha");
@@ -62,7 +62,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void M9_ReportShareLinksLeaveRatingAndTheOtherButtons()
+    public void ReportShareLinksLeaveRatingAndTheOtherButtons()
     {
         Play.ToMenu();
         Play.Tap("Btn_Report");

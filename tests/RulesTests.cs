@@ -119,12 +119,12 @@ public class RulesTests
     {
         Play.ToGame();
         Host.Drag(360, 300, 360, 200);
-        Assert.Equal(0, Play.Balls.gameState);
+        Assert.Equal((int)GlobalDefines.g_GameState.WAIT, Play.Balls.gameState);
         Host.Drag(360, 50, 360, 500);
-        Assert.Equal(0, Play.Balls.gameState);
+        Assert.Equal((int)GlobalDefines.g_GameState.WAIT, Play.Balls.gameState);
 
         Host.Drag(360, 300, 700, 301);
-        Assert.Equal(2, Play.Balls.gameState);
+        Assert.Equal((int)GlobalDefines.g_GameState.SHOOT, Play.Balls.gameState);
         Host.Wait(0.05f);
         var v = Play.All<Broker>().Single().ownBody.velocity;
         Assert.InRange(Vector3.Angle(new Vector3(1, 0), v), 9.9f, 10.1f);
@@ -173,7 +173,7 @@ public class RulesTests
         Assert.Null(Host.Find("PopupParent/Continue"));
         Assert.Equal(100 - 30 + 5, Net_ST.I.INVEN_GEM);
         Assert.Equal(1, Singleton<PlayerManager>.Instance.useReattackChance);
-        Assert.Equal(0, Play.Balls.gameState);
+        Assert.Equal((int)GlobalDefines.g_GameState.WAIT, Play.Balls.gameState);
         Assert.DoesNotContain(Play.Blocks.blockCont, b => b.gameObject.activeSelf && b.mapY >= 7);
 
         Play.Blocks.CreateNewBlock(0, 2, 7, 9);
@@ -183,7 +183,7 @@ public class RulesTests
         Host.Wait(0.5f);
         Assert.Null(Host.Find("PopupParent/Continue"));
         Assert.False(Singleton<PlayerManager>.Instance.rescueChance);
-        Assert.Equal(0, Play.Balls.gameState);
+        Assert.Equal((int)GlobalDefines.g_GameState.WAIT, Play.Balls.gameState);
 
         Play.Blocks.CreateNewBlock(0, 2, 7, 9);
         Play.Balls.NextTurn();
