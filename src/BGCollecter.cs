@@ -35,13 +35,13 @@ public class BGCollecter : MonoBehaviour
 		Switcher();
 		// Applies only to a 720-wide UI. A height above 1280 scales the camera and background by
 		// height/1280. For example, 1440 gives 1.125 and an orthographic size of 5.625.
-		if(screenWidget.width == 720 && bgscale != screenWidget.height / 1280f)
+		if(screenWidget.width == 720 && bgscale != screenWidget.height / (float)GlobalDefines.g_FixedHeight)
 		{
 			// The paper's scale is taken back from the previous factor before the new one is applied.
 			float before = bgscale == 0 ? 1 : bgscale;
-			if(screenWidget.width == 720 && screenWidget.height > 1280)
+			if(screenWidget.width == 720 && screenWidget.height > GlobalDefines.g_FixedHeight)
 			{
-				bgscale = screenWidget.height / 1280f;
+				bgscale = screenWidget.height / (float)GlobalDefines.g_FixedHeight;
 			}
 			else
 			{

@@ -151,17 +151,17 @@ public class BlockHolder : MapHolder
 			Destroy(block.gameObject);
 
 		GameObject kind = null;
-		// Kinds 2 to 5 share sample 1, kinds 14 and up share sample 8, and kinds 6 to 13 map to
-		// samples 2 to 9 (for example kind 9 uses sample 5).
-		if (2 <= _kind &&  _kind <= 5)
+		// The TRIFIX kinds (2 to 5) share sample 1, the FISH kinds (14 and up) share sample 8, and
+		// kinds 6 to 13 map to samples 2 to 9 (for example ICE, kind 9, uses sample 5).
+		if ((int)GlobalDefines.g_BlockKind.TRIFIX_1 <= _kind &&  _kind <= (int)GlobalDefines.g_BlockKind.TRIFIX_4)
 		{
 			kind = Instantiate(Singleton<BlockManager>.Instance.blockSamples[1]);
 		}
-		else if (_kind >= 14)
+		else if (_kind >= (int)GlobalDefines.g_BlockKind.FISH_1)
 		{
 			kind = Instantiate(Singleton<BlockManager>.Instance.blockSamples[8]);
 		}
-		else if (_kind > 5)
+		else if (_kind > (int)GlobalDefines.g_BlockKind.TRIFIX_4)
 		{
 			kind = Instantiate(Singleton<BlockManager>.Instance.blockSamples[_kind - 4]);
 		}

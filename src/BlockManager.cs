@@ -235,7 +235,7 @@ public class BlockManager : Singleton<BlockManager>
 	public void CreateWave(int _count)
 	{
 		// Call if stage increaase
-		bool[]	tBlockAdded = new bool[7];
+		bool[]	tBlockAdded = new bool[GlobalDefines.g_BlockCountPerLine];
 
 		// The stage is raised before the record, achievement and wave-gate checks, so they all see
 		// the new stage.
@@ -722,18 +722,18 @@ public class BlockManager : Singleton<BlockManager>
 		{
 			bool		tRandomItem = false;
 			// The item kind is in the range 1..9.
-			int			tItemKind = Random.Range(1, 10);
+			int			tItemKind = Random.Range(1, (int)GlobalDefines.g_FieldItem.END);
 
-			// When the roll falls inside the upgrade's share, kind 7 is rerolled up to 5 times. So
-			// upgraded drops rarely give kind 7.
+			// When the roll falls inside the upgrade's share, DEAD is rerolled up to 5 times. So
+			// upgraded drops rarely give DEAD.
 			if (tRand < (Singleton<PlayerManager>.Instance.UpgradeLevel[(int)E_Upgrade.drop_item] * 5))
 			{
 				for (int i = 0; i < 5; i++)
 				{
 					// Reroll the quest item
-					if (tItemKind != 7)
+					if (tItemKind != (int)GlobalDefines.g_FieldItem.DEAD)
 						break;
-					tItemKind = Random.Range(1, 10);
+					tItemKind = Random.Range(1, (int)GlobalDefines.g_FieldItem.END);
 				}
 			}
 			

@@ -7,8 +7,8 @@ public class ItemSlot : MonoBehaviour {
 
     public void DoYourJob () {
 	
-		// The ball-multiply item (kind 2) can be bought only once, while multiplyUsed is false.
-		if(kind == 2 && Singleton<BallManager>.Instance.multiplyUsed)
+		// The ball-multiply item (DOUBLE) can be bought only once, while multiplyUsed is false.
+		if(kind == (int)GlobalDefines.g_UseItem.DOUBLE && Singleton<BallManager>.Instance.multiplyUsed)
 			return;
 
 		// Item kinds start at 1, but price and usage tables start at 0, hence kind - 1.
@@ -26,16 +26,16 @@ public class ItemSlot : MonoBehaviour {
         }
 			
 		switch(kind){
-		case 1:
+		case (int)GlobalDefines.g_UseItem.FIVE:
 			Singleton<BlockManager>.Instance.BreakBlockRandom(5);
 			break;
-		case 2:
+		case (int)GlobalDefines.g_UseItem.DOUBLE:
 			Singleton<BallManager>.Instance.MultiplyBallIngre(2);
 			break;
-		case 3:
+		case (int)GlobalDefines.g_UseItem.ROLLUP:
 			Singleton<BlockManager>.Instance.BreakRollUp(1);
 			break;
-        case 4:
+        case (int)GlobalDefines.g_UseItem.ALL:
             Singleton<BlockManager>.Instance.BreakBlockAll();
             break;
         }

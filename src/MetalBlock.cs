@@ -224,9 +224,9 @@ public class MetalBlock : BigBlock
 
     public override void Init(BlockHolder _holder)
     {
-        // Kind 12 is an unresolved boss. It is rewritten to 14 + fishType, so a reload with kind
-        // >= 14 rebuilds the same fish.
-        if (_holder.kind == 12)
+        // METAL is an unresolved boss. It is rewritten to FISH_1 + fishType, so a reload with kind
+        // >= FISH_1 rebuilds the same fish.
+        if (_holder.kind == (int)GlobalDefines.g_BlockKind.METAL)
         {
             if ((int)BlockManager.Instance.stage > 50)
             {
@@ -244,9 +244,9 @@ public class MetalBlock : BigBlock
             if (fishType == GlobalDefines.g_FishCount - 1)
                 _holder.AddGlood(_holder.Glood);
         }
-        else if (_holder.kind >= 14)
+        else if (_holder.kind >= (int)GlobalDefines.g_BlockKind.FISH_1)
         {
-            fishType = _holder.kind - 14;
+            fishType = _holder.kind - (int)GlobalDefines.g_BlockKind.FISH_1;
         }
 
         holder = _holder;

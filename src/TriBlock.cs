@@ -22,7 +22,7 @@ public class TriBlock : Block
     public override void Init(BlockHolder _holder)
     {
         base.Init(_holder);
-        if (_holder.kind == 1)
+        if (_holder.kind == (int)GlobalDefines.g_BlockKind.TRI)
         {
             // fixedAngle -1 means the angle is picked at random; any other value forces that
             // angle.
