@@ -85,7 +85,7 @@ public static class Kit
             if (e == typeof(string) || e.IsPrimitive) return null;
             var a = Array.CreateInstance(e, n);
             for (int i = 0; i < n; i++)
-                a.SetValue(e == typeof(Color) ? (object)new Color(1, 1 - i * 0.1f, 0.5f) : Make(e, name + "_" + i, owner, depth), i);
+                a.SetValue(e == typeof(Color) ? new Color(1, 1 - i * 0.1f, 0.5f) : Make(e, name + "_" + i, owner, depth), i);
             return a;
         }
         if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(t);

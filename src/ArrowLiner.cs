@@ -122,11 +122,11 @@ public class ArrowLiner : MonoBehaviour {
 			// r into an up-aligned frame and checking x.
 			Vector3 surf_normal = -_direction.normalized;
 			
-			float temp = _hit.normal.x * -surf_normal.x + _hit.normal.y * -surf_normal.y;
-			float temp1 = _hit.normal.x * _hit.normal.x + _hit.normal.y * _hit.normal.y;
+			float dot = _hit.normal.x * -surf_normal.x + _hit.normal.y * -surf_normal.y;
+			float normalSqr = _hit.normal.x * _hit.normal.x + _hit.normal.y * _hit.normal.y;
 			
 			Vector3 direct_step2
-				= 2 * temp / temp1 
+				= 2 * dot / normalSqr 
 				* new Vector3(_hit.normal.x, _hit.normal.y, 0) + surf_normal;
 			
 			float rotation = 0;

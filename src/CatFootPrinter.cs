@@ -85,49 +85,49 @@ public class CatFootPrinter : MonoBehaviour
 			case 3: sprite.flip = UIBasicSprite.Flip.Both; break;
 			}
 
-			float temp = 0;
-			float temp2 = 0;
+			float overhang = 0;
+			float size = 0;
 
 			// x set filled
-			temp2 = sprite.width * sprite.transform.localScale.x;
-			if(sprite.transform.localPosition.x < spriteRect.xMin + temp2 / 2)
+			size = sprite.width * sprite.transform.localScale.x;
+			if(sprite.transform.localPosition.x < spriteRect.xMin + size / 2)
 			{
 				// How far the print sticks past the left edge, e.g. x -180 with xMin -200 and
 				// width 90 gives 25, so fillAmount about 0.72.
-				temp = sprite.transform.localPosition.x - (spriteRect.xMin + temp2 / 2);
-				temp = Mathf.Abs(temp);
+				overhang = sprite.transform.localPosition.x - (spriteRect.xMin + size / 2);
+				overhang = Mathf.Abs(overhang);
 
-				sprite.fillAmount = 1 - temp / temp2;
+				sprite.fillAmount = 1 - overhang / size;
 				sprite.fillDirection = UIBasicSprite.FillDirection.Horizontal;
 				// Inverted fill keeps the right side visible so the cut happens on the outer edge.
 				sprite.invert = true;
 			}
-			if(sprite.transform.localPosition.x > spriteRect.xMax - temp2 / 2)
+			if(sprite.transform.localPosition.x > spriteRect.xMax - size / 2)
 			{
-				temp = sprite.transform.localPosition.x - (spriteRect.xMax - temp2 / 2);
-				temp = Mathf.Abs(temp);
+				overhang = sprite.transform.localPosition.x - (spriteRect.xMax - size / 2);
+				overhang = Mathf.Abs(overhang);
 
-				sprite.fillAmount = 1 - temp / temp2;
+				sprite.fillAmount = 1 - overhang / size;
 				sprite.fillDirection = UIBasicSprite.FillDirection.Horizontal;
 			}
 
 			// y set filled
-			temp2 = sprite.height * sprite.transform.localScale.y;
-			if(sprite.transform.localPosition.y < spriteRect.yMin + temp2 / 2)
+			size = sprite.height * sprite.transform.localScale.y;
+			if(sprite.transform.localPosition.y < spriteRect.yMin + size / 2)
 			{
-				temp = sprite.transform.localPosition.y - (spriteRect.yMin + temp2 / 2);
-				temp = Mathf.Abs(temp);
+				overhang = sprite.transform.localPosition.y - (spriteRect.yMin + size / 2);
+				overhang = Mathf.Abs(overhang);
 
-				sprite.fillAmount = 1 - temp / temp2;
+				sprite.fillAmount = 1 - overhang / size;
 				sprite.fillDirection = UIBasicSprite.FillDirection.Vertical;
 				sprite.invert = true;
 			}
-			if(sprite.transform.localPosition.y > spriteRect.yMax - temp2 / 2)
+			if(sprite.transform.localPosition.y > spriteRect.yMax - size / 2)
 			{
-				temp = sprite.transform.localPosition.y - (spriteRect.yMax - temp2 / 2);
-				temp = Mathf.Abs(temp);
+				overhang = sprite.transform.localPosition.y - (spriteRect.yMax - size / 2);
+				overhang = Mathf.Abs(overhang);
 
-				sprite.fillAmount = 1 - temp / temp2;
+				sprite.fillAmount = 1 - overhang / size;
 				sprite.fillDirection = UIBasicSprite.FillDirection.Vertical;
 			}
 

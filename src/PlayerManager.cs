@@ -189,8 +189,7 @@ public class PlayerManager : Singleton<PlayerManager>, MonoBehaviour_Event
             string datamessage = "[SET]";
             foreach (string key in _netdata.Keys)
             {
-                string temp = datamessage;
-                datamessage = temp + "  [" + key + ":" + _netdata[key] + "]";
+                datamessage += "  [" + key + ":" + _netdata[key] + "]";
             }
             Debug.LogWarning(datamessage);
         }, false));
@@ -468,8 +467,7 @@ public class PlayerManager : Singleton<PlayerManager>, MonoBehaviour_Event
             string datamessage = "[SET]";
             foreach (string key in _netdata.Keys)
             {
-                string temp = datamessage;
-                datamessage = temp + "  [" + key + ":" + _netdata[key] + "]";
+                datamessage += "  [" + key + ":" + _netdata[key] + "]";
             }
             Debug.LogWarning(datamessage);
         }, false));

@@ -62,13 +62,12 @@ public class ScriptPopupOk : MonoBehaviour
     /// </summary>
     public void init_ok(MonoBehaviour _sender, EventDelegate _ok_ED, string _title, string _text)
     {
-        EventDelegate newEventDelegate = _ok_ED;
-        if (newEventDelegate != null)
+        if (_ok_ED != null)
         {
             //UIButton에 OnClick()메서드를 호출할 때 gameObject를 파라미터로 보낸다.
-            EventDelegate.Add(m_BtnOk.GetComponent<UIButton>().onClick, newEventDelegate);
-            EventDelegate.Add(m_BtnClose.GetComponent<UIButton>().onClick, newEventDelegate);
-            EventDelegate.Add(m_sprite_shadow.GetComponent<UIEventTrigger>().onClick, newEventDelegate);
+            EventDelegate.Add(m_BtnOk.GetComponent<UIButton>().onClick, _ok_ED);
+            EventDelegate.Add(m_BtnClose.GetComponent<UIButton>().onClick, _ok_ED);
+            EventDelegate.Add(m_sprite_shadow.GetComponent<UIEventTrigger>().onClick, _ok_ED);
         }
 
         //버튼 좌표설정 중앙
