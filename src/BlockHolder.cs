@@ -150,30 +150,30 @@ public class BlockHolder : MapHolder
 		if (block != null)
 			Destroy(block.gameObject);
 
-		GameObject kind = null;
+		GameObject blockObject = null;
 		// The TRIFIX kinds (2 to 5) share sample 1, the FISH kinds (14 and up) share sample 8, and
 		// kinds 6 to 13 map to samples 2 to 9 (for example ICE, kind 9, uses sample 5).
 		if ((int)GlobalDefines.g_BlockKind.TRIFIX_1 <= _kind &&  _kind <= (int)GlobalDefines.g_BlockKind.TRIFIX_4)
 		{
-			kind = Instantiate(Singleton<BlockManager>.Instance.blockSamples[1]);
+			blockObject = Instantiate(Singleton<BlockManager>.Instance.blockSamples[1]);
 		}
 		else if (_kind >= (int)GlobalDefines.g_BlockKind.FISH_1)
 		{
-			kind = Instantiate(Singleton<BlockManager>.Instance.blockSamples[8]);
+			blockObject = Instantiate(Singleton<BlockManager>.Instance.blockSamples[8]);
 		}
 		else if (_kind > (int)GlobalDefines.g_BlockKind.TRIFIX_4)
 		{
-			kind = Instantiate(Singleton<BlockManager>.Instance.blockSamples[_kind - 4]);
+			blockObject = Instantiate(Singleton<BlockManager>.Instance.blockSamples[_kind - 4]);
 		}
 		else
 		{
-			kind = Instantiate(Singleton<BlockManager>.Instance.blockSamples[_kind]);
+			blockObject = Instantiate(Singleton<BlockManager>.Instance.blockSamples[_kind]);
 		}
 		holderKind = (int)GlobalDefines.g_HolderKind.BLOCK;
-		kind.transform.parent = transform;
-		kind.transform.localScale = Vector3.one;
-		kind.transform.localPosition = Vector3.zero;
-		kind.name = "Block_"+id;
+		blockObject.transform.parent = transform;
+		blockObject.transform.localScale = Vector3.one;
+		blockObject.transform.localPosition = Vector3.zero;
+		blockObject.name = "Block_"+id;
 		this.mapX = _mapX;
 		this.mapY = _mapY;
 		this.kind = _kind;
@@ -182,7 +182,7 @@ public class BlockHolder : MapHolder
 		gloodLabel.transform.localPosition = new Vector3(0,0.5f);
 		SetGloodLabelSort(50);
 
-		block = kind.GetComponent<Block>();
+		block = blockObject.GetComponent<Block>();
 		this.maxGlood = _glood;
 		// The backing field is set directly so the setter does not fire before block.Init has
 		// run.
